@@ -1,0 +1,78 @@
+using System;
+using System.Windows.Forms;
+using Xilium.CefGlue;
+using Xilium.CefGlue.Wrapper;
+
+namespace DigiBook.Handler
+{
+    class BookAv8Handler : CefV8Handler
+    {
+        public static NLog.Logger logger = NLog.LogManager.GetLogger("BookAv8Handler");
+        public BookAv8Handler()
+            : base()
+        {
+
+        }
+        protected override bool Execute(String name, CefV8Value obj, CefV8Value[] arguments, out CefV8Value returnValue, out String exception)
+        {
+            string strReturn = string.Empty;
+            if (name == "CallNative" && arguments.Length >= 2)
+            {
+                MessageBox.Show("进来了1");
+                try
+                {
+                    CallNative(arguments[0].GetStringValue(), arguments[1].GetStringValue());
+                }
+                catch (Exception ex)
+                {
+                    logger.Error(ex);
+                }
+            }
+            returnValue = CefV8Value.CreateString(strReturn);
+            exception = null;
+            return true;
+        }
+        public void CallNative(string tag, string content)
+        {
+            string winName = "";
+            if (tag == "setImg")
+            {
+                winName = "查阅教材内容";
+            }
+            else
+            {
+                winName = "查阅教材内容";
+            }
+            Message.Sender.Notify(winName, tag, content);
+        }
+    }
+
+    public class BookRenderProcessHandler : CefRenderProcessHandler
+    {
+        internal static bool DumpProcessMessages { get; private set; }
+        private BookAv8Handler bookv8Handler;
+        public BookRenderProcessHandler()
+            : base()
+        {
+            MessageRouter = new CefMessageRouterRendererSide(new CefMessageRouterConfig());
+        }
+        internal CefMessageRouterRendererSide MessageRouter { get; private set; }
+        protected override bool OnProcessMessageReceived(CefBrowser browser, CefProcessId sourceProcess, CefProcessMessage message)
+        {
+            return false;
+        }
+        protected override void OnWebKitInitialized()
+        {
+            MessageBox.Show("Test");
+            bookv8Handler = new BookAv8Handler();
+            CefRuntime.RegisterExtension("digicef", @"function digicef() { }
+            if (!digicef)digicef={};
+            (function() {
+                digicef.CallSharp = function(tagg, contentt) {
+                    native function CallSharp(tag, content);
+                    return CallSharp(tagg, contentt);};
+            })();", bookv8Handler);
+            base.OnWebKitInitialized();
+        }
+    }
+}

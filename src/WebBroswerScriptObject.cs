@@ -1,0 +1,33 @@
+using EBookReader.Reader.Foxit.Controler;
+using EBookReader.Reader.Foxit.Parser;
+using EBookReader.Reader.Foxit.Platform.Helper;
+using HtmlDogtor.Core;
+using HtmlDogtor.Core.Validators;
+using System.Windows;
+using System.Windows.Forms;
+using System.Windows.Threading;
+
+
+namespace DigiBook
+{
+    /// <summary>
+    /// Exposed to COM so the embedded browser's page script can reach its public members; holds the
+    /// main window.
+    /// </summary>
+    [System.Runtime.InteropServices.ComVisible(true)]
+    public class WebBroswerScriptObject
+    {
+
+        MainWindowNew mw;
+
+        NLog.Logger logger = NLog.LogManager.GetLogger("WebBroswerScriptObject");
+
+        public WebBroswerScriptObject(MainWindowNew mw)
+        {
+            this.mw = mw;
+        }
+
+
+    }
+
+}
