@@ -1,4 +1,3 @@
-using DigiBook.DataTrack;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 

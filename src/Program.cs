@@ -1,7 +1,5 @@
 using DigiBook.Db;
 using DigiBook.Entity;
-using EBookReader.Reader;
-using Interop.Internals;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using Util;
 using Util.DB.Entity;
 using Util.Http;
-using Util.Http.Base;
 using Util.Http.Entity;
 
 namespace DigiBook.Bussiness

@@ -2,7 +2,7 @@ using DigiBook.Entity;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
-using Common = Util.VC.Common;
+using Common = DigiBook.Db.Common;
 
 namespace DigiBook.Db
 {

@@ -1,0 +1,4 @@
+namespace DigiBook.Bussiness
+{
+    public delegate void DigiNotifyDelegate(DigiNotifyArgs args);
+}

@@ -1,0 +1,6 @@
+namespace DigiBook.Core.Entity.ExampleInsert
+{
+    public class Content
+    {
+    }
+}
