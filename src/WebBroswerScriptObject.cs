@@ -1,8 +1,3 @@
-using EBookReader.Reader.Foxit.Controler;
-using EBookReader.Reader.Foxit.Parser;
-using EBookReader.Reader.Foxit.Platform.Helper;
-using HtmlDogtor.Core;
-using HtmlDogtor.Core.Validators;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Threading;

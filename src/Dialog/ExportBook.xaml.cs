@@ -1,5 +1,4 @@
 using DigiBook.Bussiness;
-using DigiBook.DataTrack;
 using DigiBook.Entity;
 using DigiBook.Memory;
 using DigiBook.Utils;

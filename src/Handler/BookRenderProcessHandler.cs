@@ -16,7 +16,7 @@ namespace DigiBook.Handler
         protected override bool Execute(String name, CefV8Value obj, CefV8Value[] arguments, out CefV8Value returnValue, out String exception)
         {
             string strReturn = string.Empty;
-            if (name == "CallNative" && arguments.Length >= 2)
+            if (name == "CallSharp" && arguments.Length >= 2)
             {
                 MessageBox.Show("进来了1");
                 try

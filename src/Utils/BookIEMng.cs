@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Text;
 using DigiBook.Bussiness;
-using DigiBook.DataTrack;
 using DigiBook.Entity;
 using Util;
 using Util.DB;

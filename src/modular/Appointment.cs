@@ -1,4 +1,3 @@
-using DigiBook.Properties;
 using Util.AppConfig;
 using System.Windows.Controls;
 using System.Windows.Forms;

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using System.Windows.Media;
-using Util;
+using AppConfig = Util.AppConfig;
 using DGBusinessContext;
 
 namespace DigiBook.modular

@@ -5,7 +5,7 @@ using NLog;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
-using Util;
+using AppConfig = Util.AppConfig;
 using DGBusinessContext;
 
 namespace DigiBook.modular

@@ -1,7 +1,4 @@
-using AutoMapper;
 using DGBusinessContext;
-using DigiBook.DataTrack;
-using DigiBook.Entity.Data;
 using DigiBook.modular;
 using System;
 using System.Threading;
@@ -9,7 +6,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Forms.Integration;
 using Util.Http;
-using Util.Http.Util;
 using NLog;
 using DigiBook.Bussiness;
 using DigiBook.Utils;

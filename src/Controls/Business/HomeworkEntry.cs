@@ -1,13 +1,11 @@
 using DigiBook.Bussiness;
 using DigiBook.modular;
 using DigiBook.Utils;
-using DigiBook.webBrowser.Base;
 using NLog;
 using System;
 using System.Windows.Forms.Integration;
 using Util.Http;
 using Util.Http.Entity;
-using Util.Http.EntityDBus;
 
 namespace DigiBook.Controls.Business
 {

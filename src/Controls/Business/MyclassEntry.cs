@@ -10,10 +10,7 @@ using System.Windows.Forms;
 using Image = System.Windows.Controls.Image;
 using DigiBook.Entity;
 using NLog;
-using DigiBook.Entity.Data;
-using DigiBook.DataTrack;
 using Util.Http;
-using Util.Http.BusinessData;
 
 namespace DigiBook.Controls.Business
 {

@@ -10,10 +10,7 @@ using System.Windows.Forms.Integration;
 using System.Windows.Forms;
 using Image = System.Windows.Controls.Image;
 using DigiBook.Entity;
-using DigiBook.Entity.Data;
-using DigiBook.DataTrack;
 using Util.Http;
-using Util.Http.BusinessData;
 using NLog;
 
 namespace DigiBook.Controls.Business

@@ -1,0 +1,165 @@
+using DigiBook.Bussiness;
+using DigiBook.Controls;
+using DigiBook.Dialog;
+using DigiBook.Entity;
+using DigiBook.LANTEVAN.Utils;
+using DigiBook.modular;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using Xilium.CefGlue.WindowsForms;
+
+namespace DigiBook
+{
+    /// <summary>
+    /// The main window: the column of tab entries, the business area their modules fill, the
+    /// appointment browser and the menu.
+    /// </summary>
+    public partial class MainWindowNew : Window
+    {
+        private static NLog.Logger logger = NLog.LogManager.GetLogger("DigiBook.MainWindowNew");
+
+        public static MainWindowNew Instance { get; private set; }
+
+        public string AppointmentcurCtlTag = string.Empty;
+        public string curCtlTag = string.Empty;
+        public string Code = string.Empty;
+        /// <summary>
+        /// The first check-in of a session switches to the current edu endpoints.
+        /// </summary>
+        public bool isEduNeedRefresh = true;
+        public bool isEduNeedRefreshHom = true;
+        public DateTime lastCheckTime_Custom = DateTime.MinValue;
+        public DateTime lastCheckTime_Classic = DateTime.MinValue;
+        public Dictionary<string, CefWebBrowser> dicCefBrowser = new Dictionary<string, CefWebBrowser>();
+        public FrameworkElement curElement = new FrameworkElement();
+        public Appointment appointment = new Appointment();
+        private ToggleButton curEntry;
+        private ToggleButton previousEntry;
+
+        public MainWindowNew()
+        {
+            Instance = this;
+            InitializeComponent();
+            appointment.WindowsFormsHost = Menu_webbrowser_Appointment;
+            Menu_webbrowser_Appointment.Child = appointment.Webbrowser;
+            appointment.Load(this);
+            DigiNotifier.Register(DigiNotifyTags.ReLogin, OnReLogin);
+            DigiNotifier.Register(DigiNotifyTags.Restricted, OnRestricted);
+            Closed += (s, e) =>
+            {
+                DigiNotifier.UnRegister(DigiNotifyTags.ReLogin, OnReLogin);
+                DigiNotifier.UnRegister(DigiNotifyTags.Restricted, OnRestricted);
+            };
+        }
+
+        /// <summary>
+        /// Hides the element shown so far and shows this one.
+        /// </summary>
+        public void MainWinNavigateTo(FrameworkElement element)
+        {
+            curElement.Visibility = Visibility.Collapsed;
+            element.Visibility = Visibility.Visible;
+            curElement = element;
+        }
+
+        /// <summary>
+        /// Unchecks every other entry and remembers which one was checked before.
+        /// </summary>
+        public void initTabItems(ToggleButton entry)
+        {
+            foreach (var item in tabColumn.Children.OfType<ToggleButton>().Where(t => t != entry))
+            {
+                item.IsChecked = false;
+            }
+            if (curEntry != entry)
+            {
+                previousEntry = curEntry;
+                curEntry = entry;
+            }
+        }
+
+        /// <summary>
+        /// Checks again the entry that was checked before the current one, once the current
+        /// click has been handled.
+        /// </summary>
+        public void RollBack()
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                if (previousEntry != null)
+                {
+                    previousEntry.IsChecked = true;
+                }
+                else if (curEntry != null)
+                {
+                    curEntry.IsChecked = false;
+                    curEntry = null;
+                }
+            }));
+        }
+
+        /// <summary>
+        /// True when both addresses have the same host.
+        /// </summary>
+        public bool HostCompare(string url1, string url2)
+        {
+            Uri uri1, uri2;
+            return Uri.TryCreate(url1, UriKind.Absolute, out uri1) && Uri.TryCreate(url2, UriKind.Absolute, out uri2)
+                && string.Equals(uri1.Host, uri2.Host, StringComparison.OrdinalIgnoreCase);
+        }
+
+        public void createMsg(string msg)
+        {
+            Dispatcher.BeginInvoke(new Action(() => Toast.Show(rootGrid, null, msg)));
+        }
+
+        /// <summary>
+        /// Opens the address in the appointment browser and shows it.
+        /// </summary>
+        public void JumpMessage(string url)
+        {
+            appointment.URL = url;
+            appointment.Webbrowser.NavigateTo(url);
+            MainWinNavigateTo(Menu_webbrowser_Appointment);
+        }
+
+        private void OnReLogin(DigiNotifyArgs args)
+        {
+            Dispatcher.BeginInvoke(new Action(Logout));
+        }
+
+        private void OnRestricted(DigiNotifyArgs args)
+        {
+            createMsg("当前账号已被限制使用该服务");
+        }
+
+        /// <summary>
+        /// Signs the user out and goes back to the login window.
+        /// </summary>
+        private void Logout()
+        {
+            DigiContext.CurrentUser = null;
+            GlobalData.CurrentUser = null;
+            Close();
+        }
+
+        private void Logout_Click(object sender, RoutedEventArgs e)
+        {
+            Logout();
+        }
+
+        private void menuButton_Click(object sender, RoutedEventArgs e)
+        {
+            mainMenu.PlacementTarget = menuButton;
+            mainMenu.IsOpen = true;
+        }
+
+        private void personalCenter_Click(object sender, RoutedEventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,4 @@
+namespace DigiBook.convertHelper
+{
+    public delegate void Btn_Refreshclick();
+}
