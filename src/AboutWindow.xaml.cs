@@ -10,7 +10,7 @@ using System.Windows.Input;
 using System.Windows.Shapes;
 
 
-namespace DigiBook
+namespace DigiBook.Dialog
 {
     /// <summary>
     /// AboutWindow.xaml 的交互逻辑

@@ -1,6 +1,5 @@
 using DigiBook.Bussiness;
 using DigiBook.Controls;
-using Util;
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;

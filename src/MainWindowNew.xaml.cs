@@ -4,6 +4,8 @@ using DigiBook.Dialog;
 using DigiBook.Entity;
 using DigiBook.LANTEVAN.Utils;
 using DigiBook.modular;
+using DigiBook.Utils;
+using Microsoft.Win32;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -39,20 +41,28 @@ namespace DigiBook
         public Appointment appointment = new Appointment();
         private ToggleButton curEntry;
         private ToggleButton previousEntry;
+        private readonly FeedbackUploader feedbackUploader;
 
         public MainWindowNew()
         {
             Instance = this;
             InitializeComponent();
+            feedbackUploader = new FeedbackUploader(createMsg);
             appointment.WindowsFormsHost = Menu_webbrowser_Appointment;
             Menu_webbrowser_Appointment.Child = appointment.Webbrowser;
             appointment.Load(this);
             DigiNotifier.Register(DigiNotifyTags.ReLogin, OnReLogin);
             DigiNotifier.Register(DigiNotifyTags.Restricted, OnRestricted);
+            DigiNotifier.Register(DigiNotifyTags.UploadFeedbackLogsStart, feedbackUploader.OnUploadLogs);
+            DigiNotifier.Register(DigiNotifyTags.ExportBookDialogShow, OnExportBook);
+            DigiNotifier.Register(DigiNotifyTags.ImportBookDialogShow, OnImportBook);
             Closed += (s, e) =>
             {
                 DigiNotifier.UnRegister(DigiNotifyTags.ReLogin, OnReLogin);
                 DigiNotifier.UnRegister(DigiNotifyTags.Restricted, OnRestricted);
+                DigiNotifier.UnRegister(DigiNotifyTags.UploadFeedbackLogsStart, feedbackUploader.OnUploadLogs);
+                DigiNotifier.UnRegister(DigiNotifyTags.ExportBookDialogShow, OnExportBook);
+                DigiNotifier.UnRegister(DigiNotifyTags.ImportBookDialogShow, OnImportBook);
             };
         }
 
@@ -142,8 +152,10 @@ namespace DigiBook
         /// </summary>
         private void Logout()
         {
+            SdkHandler.logout();
             DigiContext.CurrentUser = null;
-            GlobalData.CurrentUser = null;
+            GlobalData.CurrentUser = RestManager.User = null;
+            new LoginWindow().Show();
             Close();
         }
 
@@ -158,8 +170,65 @@ namespace DigiBook
             mainMenu.IsOpen = true;
         }
 
+        private void OnExportBook(DigiNotifyArgs args)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                var exportBook = customDlgHandler.GetExportBook();
+                exportBook.Init();
+                exportBook.Show();
+            }));
+        }
+
+        private void OnImportBook(DigiNotifyArgs args)
+        {
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                var dialog = new OpenFileDialog { Filter = "教材文件|*.gepbook", Multiselect = true };
+                if (dialog.ShowDialog(this) != true)
+                {
+                    return;
+                }
+                var bookIEMng = new BookIEMng();
+                bookIEMng.BookIECompleted += sender => createMsg(bookIEMng.IEStatusText);
+                bookIEMng.ImportAsync(dialog.FileNames);
+            }));
+        }
+
         private void personalCenter_Click(object sender, RoutedEventArgs e)
         {
+            MainWinNavigateTo(myClasses);
+        }
+
+        private void Message_Click(object sender, RoutedEventArgs e)
+        {
+            MessageCommunication.Show(null, this, (attr, isAllRead) => unreadMark.Visibility = isAllRead ? Visibility.Collapsed : Visibility.Visible,
+                isUnread => unreadMark.Visibility = isUnread ? Visibility.Visible : Visibility.Collapsed);
+        }
+
+        private void ExportBook_Click(object sender, RoutedEventArgs e)
+        {
+            DigiNotifier.Notify(DigiNotifyTags.ExportBookDialogShow, null);
+        }
+
+        private void ImportBook_Click(object sender, RoutedEventArgs e)
+        {
+            DigiNotifier.Notify(DigiNotifyTags.ImportBookDialogShow, null);
+        }
+
+        private void FeedBack_Click(object sender, RoutedEventArgs e)
+        {
+            FeedBackWindow.Open(this);
+        }
+
+        private void UpdateNotes_Click(object sender, RoutedEventArgs e)
+        {
+            updateNotes.Show();
+        }
+
+        private void About_Click(object sender, RoutedEventArgs e)
+        {
+            AboutWindow.Open(this);
         }
     }
 }

@@ -1,13 +1,11 @@
 using DigiBook.Bussiness;
 using DigiBook.Entity;
-using DigiBook.Memory;
 using DigiBook.Utils;
 using NLog;
 using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using Util;
 using Util.DB;
 namespace DigiBook.Dialog
 {

@@ -3,6 +3,8 @@ using DigiBook.Entity;
 using DigiBook.LANTEVAN.Utils;
 using DigiBook.Models.UserEnter;
 using DigiBook.Utils;
+using System;
+using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using Util.Http;
@@ -36,11 +38,16 @@ namespace DigiBook.Dialog
             if (!Internet.IsNetworkAlive())
             {
                 ConnectServerDialog.Open(this);
+                return;
             }
-            else if (!string.IsNullOrEmpty(UuasApi.mmrrtparameter))
+            Task.Run(() =>
             {
-                MmrrtDoLogin();
-            }
+                // When the update dialog is shown, its cancel button runs MmrrtDoLogin.
+                if (VersionUpdate.CheckUpdateExNew(this, false) != 1 && !string.IsNullOrEmpty(UuasApi.mmrrtparameter))
+                {
+                    Dispatcher.BeginInvoke(new Action(MmrrtDoLogin));
+                }
+            });
         }
 
         private void UserNameBox_SelectionChanged(object sender, SelectionChangedEventArgs e)

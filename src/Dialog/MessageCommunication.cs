@@ -1,4 +1,3 @@
-using BookReader.Models;
 using DigiBook.Controls;
 using DigiBook.Entity;
 using DigiBook.Entity.Msg;
@@ -208,14 +207,16 @@ namespace DigiBook.Dialog
         }
 
         /// <summary>
-        /// Only one dialog exists at a time. Types and Owner are applied only when a new instance
-        /// is created. A later call just shows the existing one.
+        /// Only one dialog exists at a time. Types, Owner and the callbacks are applied only when a
+        /// new instance is created. A later call just shows the existing one.
         /// </summary>
         public static void Show(Dictionary<string, bool> Types, Window Owner, MenuReadCallback callback0 = null, CloseCallback callback = null)
         {
             if (Instance == null)
             {
                 Instance = new MessageCommunication(Types) { Owner = Owner };
+                Instance.OnMenuReadCallback += callback0;
+                Instance.OnCloseCallback += callback;
             }
             Instance.Show();
         }

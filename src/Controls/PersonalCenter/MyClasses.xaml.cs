@@ -185,7 +185,7 @@ namespace DigiBook.Controls.PersonalCenter
 
 		private void DeleteStudent(string studentId)
 		{
-			DeleteStudentRequest request = new DeleteStudentRequest();
+			DeleteStudentRequest request = new DeleteStudentRequest { StudentId = studentId };
 			RestManager.CallRest<DeleteStudentRequest, DeleteStudentResponse>(request, request.RespType);
 		}
 
