@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Util.DB.Entity;
 namespace DigiBook
 {
     /// <summary>

@@ -1,15 +1,10 @@
-using NLog;
 using System;
 using System.Collections.Generic;
-using System.Linq;
-using System.Collections;
 using System.Threading;
 using System.Windows.Controls;
 using System.IO;
 using System.Windows.Media.Imaging;
 using System.Net;
-using System.Windows;
-using System.Security.Cryptography;
 using DigiBook.Entity;
 
 namespace DigiBook

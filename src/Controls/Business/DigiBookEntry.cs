@@ -1,9 +1,4 @@
-using DigiBook.modular;
-using System.Web;
 using System.Windows;
-using Newtonsoft.Json;
-using NLog;
-using DigiBook.Bussiness;
 using DigiBook.Controls.Browser;
 
 namespace DigiBook.Controls.Business

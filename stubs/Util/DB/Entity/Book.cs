@@ -10,6 +10,7 @@ namespace Util.DB.Entity
         public string Period { get; set; }
         public string Subject { get; set; }
         public string Grade { get; set; }
+        public string Cover { get; set; }
         public long LastUpdateTime { get; set; }
     }
 }
