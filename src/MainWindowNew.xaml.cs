@@ -47,6 +47,11 @@ namespace DigiBook
             appointment.WindowsFormsHost = Menu_webbrowser_Appointment;
             Menu_webbrowser_Appointment.Child = appointment.Webbrowser;
             appointment.Load(this);
+            if (DigiContext.CurrentUser.IsNewLogin)
+            {
+                tutorialShowcase.ImgFolder = System.IO.Path.Combine(GlobalData.GetCurrentPath(), "Tutorial");
+                tutorialShowcase.show();
+            }
             DigiNotifier.Register(DigiNotifyTags.ReLogin, OnReLogin);
             DigiNotifier.Register(DigiNotifyTags.Restricted, OnRestricted);
             Closed += (s, e) =>
