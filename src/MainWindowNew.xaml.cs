@@ -51,6 +51,11 @@ namespace DigiBook
             appointment.WindowsFormsHost = Menu_webbrowser_Appointment;
             Menu_webbrowser_Appointment.Child = appointment.Webbrowser;
             appointment.Load(this);
+            if (DigiContext.CurrentUser.IsNewLogin)
+            {
+                tutorialShowcase.ImgFolder = System.IO.Path.Combine(GlobalData.GetCurrentPath(), "Tutorial");
+                tutorialShowcase.show();
+            }
             DigiNotifier.Register(DigiNotifyTags.ReLogin, OnReLogin);
             DigiNotifier.Register(DigiNotifyTags.Restricted, OnRestricted);
             DigiNotifier.Register(DigiNotifyTags.UploadFeedbackLogsStart, feedbackUploader.OnUploadLogs);
@@ -153,6 +158,7 @@ namespace DigiBook
         private void Logout()
         {
             SdkHandler.logout();
+            digiBookEntry.LogOut();
             DigiContext.CurrentUser = null;
             GlobalData.CurrentUser = RestManager.User = null;
             new LoginWindow().Show();
@@ -190,7 +196,11 @@ namespace DigiBook
                     return;
                 }
                 var bookIEMng = new BookIEMng();
-                bookIEMng.BookIECompleted += sender => createMsg(bookIEMng.IEStatusText);
+                bookIEMng.BookIECompleted += sender =>
+                {
+                    createMsg(bookIEMng.IEStatusText);
+                    digiBookEntry.Refresh();
+                };
                 bookIEMng.ImportAsync(dialog.FileNames);
             }));
         }
