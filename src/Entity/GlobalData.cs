@@ -32,11 +32,12 @@ namespace DigiBook.Entity
         public static List<LoginInfoModel> UserLogs { get; set; } = new List<LoginInfoModel>();
 
         /// <summary>
-        /// Sets the download folder; DigiContext.BookDownloadDir follows it.
+        /// Sets the download folder; DigiContext.BookDownloadDir and the book database's folder follow it.
         /// </summary>
         public static void SetBookDownloadPath(string path)
         {
             DigiContext.BookDownloadDir = path;
+            Util.DB.DBEngine.DbFolder = DigiContext.BookDownloadDir;
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Text;
 using DigiBook.Bussiness;
-using DigiBook.DataTrack;
 using DigiBook.Entity;
 using Util;
 using Util.DB;
@@ -436,13 +435,21 @@ namespace DigiBook.Utils
                 ubs = GetBookObject<List<UserBook>>(bookFolder, ubsname);
                 brbs = GetBookObject<List<BuryRecordBook>>(bookFolder, ubsname);
 
+                // The rows in the file are the exporting user's; they become the importing user's.
+                foreach (var uc in ucs)
+                {
+                    uc.UserId = DigiContext.CurrentUser.Uuid;
+                }
+
                 foreach (var ub in ubs)
                 {
+                    ub.UserId = DigiContext.CurrentUser.Uuid;
                     ub.LastUpdateTime = bsi.LastUpdateTime;
                 }
 
                 foreach (var brb in brbs)
                 {
+                    brb.UserId = DigiContext.CurrentUser.Uuid;
                     brb.LastUpdateTime = bsi.LastUpdateTime;
                 }
 

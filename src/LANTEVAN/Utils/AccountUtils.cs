@@ -149,7 +149,7 @@ namespace DigiBook.LANTEVAN.Utils
             {
                 return null;
             }
-            int lastIndex = path.LastIndexOf("\\");
+            int lastIndex = path.LastIndexOf(Path.DirectorySeparatorChar);
             if (lastIndex < 0)
             {
                 return path;

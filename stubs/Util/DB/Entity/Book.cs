@@ -10,6 +10,8 @@ namespace Util.DB.Entity
         public string Period { get; set; }
         public string Subject { get; set; }
         public string Grade { get; set; }
+        /// <summary>Address of the cover image.</summary>
+        public string Cover { get; set; }
         public long LastUpdateTime { get; set; }
     }
 }
