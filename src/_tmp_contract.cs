@@ -8,14 +8,12 @@ namespace DGBusinessContext { public static class BusinessUrl { public static st
 namespace Util.Http { public static class HttpEngineX {} }
 namespace DigiBook.Utils { public static class RestManager { public static TResp CallRest<TReq, TResp>(TReq r, TResp t) { return default(TResp); } public static DigiBook.Entity.UserInfo User { get; set; } } }
 namespace DigiBook.LANTEVAN.Utils {
-  class AccountUtils { public static void Load(){} public static void Update(string a, string b, string c){} public static void Delete(DigiBook.Entity.LoginInfoModel m){} }
   class LANTEVANHandler { public static bool LoginByProvincePId(string p){return false;} }
   class SdkHandler { public static int login(){return 0;} public static void logout(){} }
 }
 namespace DigiBook.Utils {
   public static class MsgReq { public static void InitHeaders(System.Action<System.Exception> a){} public static DigiBook.Entity.Msg.NoticeUnread FetchNoticeUnreadCount(string s){return null;} public static DigiBook.Entity.Msg.NoticeList ListNotices(string a,int p,int s){return null;} public static DigiBook.Entity.Msg.ReadResp ReadNotice(string id,string t){return null;} public static DigiBook.Entity.Msg.DeleteResp DeleteNotice(string id,string t){return null;} }
   public static class HttpUtils { public static DigiBook.Models.Commodity.Book.VersionCheck.Version GetVersionNo(){return null;} }
-  public class BookIEMng { public delegate void BookIECompletedDelegate(object sender); public event BookIECompletedDelegate BookIECompleted; public string IEStatusText{get;set;} public void ImportAsync(string[] f){} public void ExportAsync(System.Collections.Generic.List<Util.DB.Entity.Book> b, string d){} }
 }
 namespace DigiBook.Models.MyClass {
   public class List { public class Request { public Response RespType{get;set;} } public class Response : DigiBook.Models.ResponseBase<Response.B> { public class B { public System.Collections.Generic.List<List> List{get;set;} } public class List { public string ClassId{get;set;} public A AppClass{get;set;} public System.Collections.Generic.List<string> Student{get;set;} } public class A { public int GradeBy{get;set;} public string ClazzBy{get;set;} } } }

@@ -435,13 +435,21 @@ namespace DigiBook.Utils
                 ubs = GetBookObject<List<UserBook>>(bookFolder, ubsname);
                 brbs = GetBookObject<List<BuryRecordBook>>(bookFolder, ubsname);
 
+                // The rows in the file are the exporting user's; they become the importing user's.
+                foreach (var uc in ucs)
+                {
+                    uc.UserId = DigiContext.CurrentUser.Uuid;
+                }
+
                 foreach (var ub in ubs)
                 {
+                    ub.UserId = DigiContext.CurrentUser.Uuid;
                     ub.LastUpdateTime = bsi.LastUpdateTime;
                 }
 
                 foreach (var brb in brbs)
                 {
+                    brb.UserId = DigiContext.CurrentUser.Uuid;
                     brb.LastUpdateTime = bsi.LastUpdateTime;
                 }
 
