@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using System.Windows.Controls;
 
 namespace DigiBook.Dialog
 {
@@ -8,7 +7,7 @@ namespace DigiBook.Dialog
     /// Asks before a student is taken out of a class; OnSubmit runs on confirm and closes the
     /// panel when it returns true.
     /// </summary>
-    public partial class StudentDelDialog : UserControl, DialogControl
+    public partial class StudentDelDialog : DialogPanel
     {
         public StudentDelDialog()
         {
@@ -22,27 +21,12 @@ namespace DigiBook.Dialog
             message.Text = string.Format("确定将学生 {0}（{1}）移出班级吗？", name, userName);
         }
 
-        public void Show()
-        {
-            Visibility = Visibility.Visible;
-        }
-
-        public void Close()
-        {
-            Visibility = Visibility.Hidden;
-        }
-
         private void Submit_btnClick(object sender, RoutedEventArgs e)
         {
-            if (OnSubmit == null || OnSubmit())
+            if (OnSubmit())
             {
                 Close();
             }
-        }
-
-        private void Close_btnClick(object sender, RoutedEventArgs e)
-        {
-            Close();
         }
     }
 }
