@@ -1,6 +1,5 @@
 using DigiBook.Entity;
 using NLog;
-using lantevan.sdk.context;
 using lantevan.sdk.sdkContext;
 using System;
 
