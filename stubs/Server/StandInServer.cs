@@ -11,7 +11,6 @@ using System.Net;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
-using System.Web;
 
 namespace StandIn.Server
 {
@@ -100,7 +99,7 @@ namespace StandIn.Server
             this.context = context;
             Method = context.Request.HttpMethod;
             Path = context.Request.Url.AbsolutePath.TrimEnd('/');
-            Query = HttpUtility.ParseQueryString(context.Request.Url.Query, Encoding.UTF8);
+            Query = ParseQuery(context.Request.Url.Query);
             Token = context.Request.Headers["token"];
             Form = new NameValueCollection();
             Files = new Dictionary<string, KeyValuePair<string, byte[]>>();
@@ -115,7 +114,7 @@ namespace StandIn.Server
                 string type = context.Request.ContentType ?? "";
                 if (type.StartsWith("application/x-www-form-urlencoded"))
                 {
-                    Form = HttpUtility.ParseQueryString(Encoding.UTF8.GetString(body), Encoding.UTF8);
+                    Form = ParseQuery(Encoding.UTF8.GetString(body));
                 }
                 else if (type.StartsWith("multipart/form-data"))
                 {
@@ -145,6 +144,23 @@ namespace StandIn.Server
             response.ContentLength64 = data.Length;
             response.OutputStream.Write(data, 0, data.Length);
             response.Close();
+        }
+
+        /// <summary>
+        /// Url-encoded pairs ("a=1&amp;b=2", a leading "?" allowed). System.Web is not used: under
+        /// Mono it replaces the process's configuration (App.config's appSettings read empty).
+        /// </summary>
+        private static NameValueCollection ParseQuery(string text)
+        {
+            var pairs = new NameValueCollection();
+            foreach (string pair in text.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                int eq = pair.IndexOf('=');
+                string key = eq < 0 ? pair : pair.Substring(0, eq);
+                string value = eq < 0 ? "" : pair.Substring(eq + 1);
+                pairs[Uri.UnescapeDataString(key.Replace('+', ' '))] = Uri.UnescapeDataString(value.Replace('+', ' '));
+            }
+            return pairs;
         }
 
         private void ReadMultipart(byte[] body, string boundary)
