@@ -17,6 +17,9 @@ namespace StandIn.Server
         private readonly Dictionary<string, string> sessions = new Dictionary<string, string>();
         private readonly Dictionary<string, KeyValuePair<string, byte[]>> uploads = new Dictionary<string, KeyValuePair<string, byte[]>>();
 
+        /// <summary>The stored uploads (name and bytes), oldest first.</summary>
+        public IEnumerable<KeyValuePair<string, byte[]>> Uploads => uploads.Values;
+
         public Routes(Seed state, string baseUrl)
         {
             this.state = state;
