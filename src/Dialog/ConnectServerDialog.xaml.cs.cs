@@ -57,7 +57,7 @@ namespace DigiBook.Dialog
             // shown again. Later calls then return early.
             _instance = null;
             // Focus goes back to the main window, which the modal dialog had taken.
-            MainWindowNew.Instance.Activate();
+            MainWindowNew.Instance?.Activate();
         }
         /// <summary>
         /// 对话框拖动，客户端用户体验提升
