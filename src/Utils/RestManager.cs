@@ -73,10 +73,9 @@ namespace DigiBook.Utils
                         body = stream.ToArray();
                     }
                 }
-                else if (request is IDataTypeQuery && fields.Count > 0)
+                else if (request is IDataTypeQuery)
                 {
-                    url += (url.Contains("?") ? "&" : "?") + string.Join("&", fields.Select(f =>
-                        Uri.EscapeDataString(f.Attr.PropertyName) + "=" + Uri.EscapeDataString(Convert.ToString(f.Value, CultureInfo.InvariantCulture))));
+                    url = HttpReq.BuildUrl(url, fields.ToDictionary(f => f.Attr.PropertyName, f => Convert.ToString(f.Value, CultureInfo.InvariantCulture)));
                 }
                 // A null tag makes DigiContext add the signed-in user's token.
                 string tag = DigiContext.CurrentUser != null ? null : "IGNORE_AUTH_HEADER";
