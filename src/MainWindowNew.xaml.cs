@@ -56,18 +56,24 @@ namespace DigiBook
                 tutorialShowcase.ImgFolder = System.IO.Path.Combine(GlobalData.GetCurrentPath(), "Tutorial");
                 tutorialShowcase.show();
             }
-            DigiNotifier.Register(DigiNotifyTags.ReLogin, OnReLogin);
-            DigiNotifier.Register(DigiNotifyTags.Restricted, OnRestricted);
-            DigiNotifier.Register(DigiNotifyTags.UploadFeedbackLogsStart, feedbackUploader.OnUploadLogs);
-            DigiNotifier.Register(DigiNotifyTags.ExportBookDialogShow, OnExportBook);
-            DigiNotifier.Register(DigiNotifyTags.ImportBookDialogShow, OnImportBook);
+            var listeners = new Dictionary<string, DigiNotifyDelegate>
+            {
+                { DigiNotifyTags.ReLogin, OnReLogin },
+                { DigiNotifyTags.Restricted, OnRestricted },
+                { DigiNotifyTags.UploadFeedbackLogsStart, feedbackUploader.OnUploadLogs },
+                { DigiNotifyTags.ExportBookDialogShow, OnExportBook },
+                { DigiNotifyTags.ImportBookDialogShow, OnImportBook },
+            };
+            foreach (var listener in listeners)
+            {
+                DigiNotifier.Register(listener.Key, listener.Value);
+            }
             Closed += (s, e) =>
             {
-                DigiNotifier.UnRegister(DigiNotifyTags.ReLogin, OnReLogin);
-                DigiNotifier.UnRegister(DigiNotifyTags.Restricted, OnRestricted);
-                DigiNotifier.UnRegister(DigiNotifyTags.UploadFeedbackLogsStart, feedbackUploader.OnUploadLogs);
-                DigiNotifier.UnRegister(DigiNotifyTags.ExportBookDialogShow, OnExportBook);
-                DigiNotifier.UnRegister(DigiNotifyTags.ImportBookDialogShow, OnImportBook);
+                foreach (var listener in listeners)
+                {
+                    DigiNotifier.UnRegister(listener.Key, listener.Value);
+                }
             };
         }
 
