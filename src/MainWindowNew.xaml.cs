@@ -47,6 +47,7 @@ namespace DigiBook
         {
             Instance = this;
             InitializeComponent();
+            Application.Current.MainWindow = this;
             feedbackUploader = new FeedbackUploader(createMsg);
             appointment.WindowsFormsHost = Menu_webbrowser_Appointment;
             Menu_webbrowser_Appointment.Child = appointment.Webbrowser;

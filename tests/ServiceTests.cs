@@ -85,8 +85,8 @@ namespace DigiBook.Tests
             Assert.Equal(200, version.Code);
             Assert.Equal("1.2.0.0", version.Version1);
             Assert.Equal("http://127.0.0.1:18080/files/DigiBook-1.2.0.0.exe", version.DownLink);
-            // The program (1.0.0.0) skips 1.1.0.0, a forced update.
-            Assert.True(version.IsUpdate);
+            // No version the program (1.0.0.0) skips is forced.
+            Assert.False(version.IsUpdate);
         }
 
         [Fact]

@@ -24,6 +24,7 @@ namespace DigiBook.Dialog
         public LoginWindow()
         {
             InitializeComponent();
+            Application.Current.MainWindow = this;
             Loaded += LoginWindow_Loaded;
         }
 

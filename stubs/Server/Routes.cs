@@ -352,7 +352,6 @@ namespace StandIn.Server
         {
             List<VersionEntry> newer = NewerVersions(call);
             if (newer == null) return;
-            newer.Reverse();
             call.Reply(200, new
             {
                 code = "200",
@@ -362,7 +361,8 @@ namespace StandIn.Server
                     ifIncremental = 0,
                     ifUpdate = newer.Count > 0 ? 1 : 0,
                     isMandatory = newer.Any(v => v.ForcedUpdate) ? 1 : 0,
-                    downloadMes = newer.Select((v, i) => new
+                    // A full update (ifIncremental 0) lists only the newest version.
+                    downloadMes = newer.Skip(newer.Count - 1).Select((v, i) => new
                     {
                         downloadLink = v.DownloadLink,
                         targetNumber = i + 1,
