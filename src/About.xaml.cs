@@ -1,3 +1,5 @@
+using DigiBook.Models.Commodity.Book;
+using DigiBook.Utils;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -37,6 +39,13 @@ namespace DigiBook
             }
 
             SubLayer.Background = new SolidColorBrush(Color.FromArgb(60, 0, 0, 0));
+            // This terminal's newest version and its notes; with no reply they stay empty.
+            var request = new VersionCheck.Request();
+            var info = RestManager.CallRest(request, request.RespType)?.Body?.Info;
+            if (info != null)
+            {
+                notes.Text = info.VersionNumber + "\n" + info.UpdateDescribe;
+            }
             Visibility = Visibility.Visible;
         
         }

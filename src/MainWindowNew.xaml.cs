@@ -42,6 +42,10 @@ namespace DigiBook
         private ToggleButton curEntry;
         private ToggleButton previousEntry;
         private readonly FeedbackUploader feedbackUploader;
+        /// <summary>
+        /// The message types with unread messages, under the keys MessageCommunication.SetNews takes.
+        /// </summary>
+        private readonly Dictionary<string, bool> unreadTypes = new Dictionary<string, bool>();
 
         public MainWindowNew()
         {
@@ -52,6 +56,15 @@ namespace DigiBook
             appointment.WindowsFormsHost = Menu_webbrowser_Appointment;
             Menu_webbrowser_Appointment.Child = appointment.Webbrowser;
             appointment.Load(this);
+            MsgReq.InitHeaders(ex => logger.Error(ex));
+            var unread = MsgReq.FetchNoticeUnreadCount("")?.Data;
+            if (unread != null)
+            {
+                if (unread.NoticeCount > 0) unreadTypes["00"] = true;
+                if (unread.EduCount > 0) unreadTypes["01"] = true;
+                if (unread.ComCount > 0) unreadTypes["02"] = true;
+            }
+            unreadMark.Visibility = unreadTypes.Count > 0 ? Visibility.Visible : Visibility.Collapsed;
             if (DigiContext.CurrentUser.IsNewLogin)
             {
                 tutorialShowcase.ImgFolder = System.IO.Path.Combine(GlobalData.GetCurrentPath(), "Tutorial");
@@ -136,7 +149,11 @@ namespace DigiBook
 
         public void createMsg(string msg)
         {
-            Dispatcher.BeginInvoke(new Action(() => Toast.Show(rootGrid, null, msg)));
+            Dispatcher.BeginInvoke(new Action(() => Toast.Show(rootGrid, new Dictionary<DependencyProperty, object>
+            {
+                { Grid.RowSpanProperty, 2 },
+                { Grid.ColumnSpanProperty, 2 }
+            }, msg)));
         }
 
         /// <summary>
@@ -219,7 +236,12 @@ namespace DigiBook
 
         private void Message_Click(object sender, RoutedEventArgs e)
         {
-            MessageCommunication.Show(null, this, (attr, isAllRead) => unreadMark.Visibility = isAllRead ? Visibility.Collapsed : Visibility.Visible,
+            // The read callback comes from a worker task.
+            MessageCommunication.Show(unreadTypes, this, (attr, isAllRead) => Dispatcher.BeginInvoke(new Action(() =>
+                {
+                    unreadTypes.Remove(attr);
+                    unreadMark.Visibility = isAllRead ? Visibility.Collapsed : Visibility.Visible;
+                })),
                 isUnread => unreadMark.Visibility = isUnread ? Visibility.Visible : Visibility.Collapsed);
         }
 

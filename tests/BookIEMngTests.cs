@@ -76,6 +76,12 @@ namespace DigiBook.Tests
 
             var missing = await Run(m => m.ImportAsync(new[] { Path.Combine(outDir, "none.gepbook") }));
             Assert.Equal(BookIEMng.IE_STATUS_SRC_NOT_EXISTS, missing.IEStatus);
+
+            // A renamed JPEG: its header reads as a negative length.
+            string jpeg = Path.Combine(outDir, "photo.gepbook");
+            File.WriteAllBytes(jpeg, new byte[] { 0xFF, 0xD8, 0xFF, 0xE0, 0x00, 0x10, 0x4A, 0x46, 0x49, 0x46 });
+            var broken = await Run(m => m.ImportAsync(new[] { jpeg }));
+            Assert.Equal(BookIEMng.IE_STATUS_BOOK_EXCEPTION, broken.IEStatus);
         }
     }
 }

@@ -198,10 +198,14 @@ namespace DigiBook.Dialog
             #region 小红点Init
             if (type != null)
             {
-                foreach (var t in type)
+                // Queued after Init's action, which creates the menus.
+                Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    SetNews(t.Key, t.Value);
-                }
+                    foreach (var t in type)
+                    {
+                        SetNews(t.Key, t.Value);
+                    }
+                }));
             }
             #endregion
         }

@@ -199,6 +199,7 @@ namespace DigiBook.Utils
             }
             catch (Exception ex)
             {
+                IEStatus = IE_STATUS_BOOK_EXCEPTION;
                 logger.Error(ex);
             }
 

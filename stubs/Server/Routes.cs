@@ -3,8 +3,6 @@
 // 401 missing/unknown token, 403 refused (licence, restricted), 404 unknown user or id.
 using System;
 using System.Collections.Generic;
-using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 
@@ -58,7 +56,6 @@ namespace StandIn.Server
             else if (m == "GET" && p == "/sdk/login") PartnerAuthorize(call);
             else if (m == "POST" && p == "/sdk/login") PartnerLogin(call);
             else if (m == "GET" && p == "/sdk/albumChapters") AlbumChapters(call);
-            else if (m == "GET" && p.StartsWith("/covers/") && p.EndsWith(".png")) Cover(call, p.Substring(8, p.Length - 12));
             else call.Reply(404, Error(404, "no such endpoint: " + m + " " + p));
         }
 
@@ -652,29 +649,6 @@ namespace StandIn.Server
                     chapterNo = c.ChapterNo
                 }).ToList()
             }));
-        }
-
-        /// <summary>A 90x120 cover whose colours are derived from the book id.</summary>
-        private void Cover(Call call, string bookId)
-        {
-            if (!state.Books.Any(b => b.BookId == bookId))
-            {
-                call.Reply(404, Error(404, "no such book"));
-                return;
-            }
-            int hash = bookId.Aggregate(17, (h, c) => h * 31 + c);
-            using (var bitmap = new Bitmap(90, 120))
-            using (var graphics = Graphics.FromImage(bitmap))
-            using (var stream = new MemoryStream())
-            {
-                graphics.Clear(Color.FromArgb(255, 64 + (hash & 0x7F), 64 + ((hash >> 7) & 0x7F), 64 + ((hash >> 14) & 0x7F)));
-                using (var band = new SolidBrush(Color.FromArgb(200, 255, 255, 255)))
-                {
-                    graphics.FillRectangle(band, 0, 20 + ((hash >> 21) & 0x3F), 90, 16);
-                }
-                bitmap.Save(stream, ImageFormat.Png);
-                call.Send(200, "image/png", stream.ToArray());
-            }
         }
 
         #endregion
