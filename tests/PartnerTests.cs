@@ -26,6 +26,7 @@ namespace DigiBook.Tests
             GlobalData.User = null;
             Assert.False(LANTEVANHandler.LoginByProvincePId("u-s-2001"));
             Assert.False(LANTEVANHandler.Login("nobody", "x"));
+            Assert.False(LANTEVANHandler.Login("zhanglaoshi", "wrong"));
             Assert.False(LANTEVANHandler.LoginByProvincePId(""));
             Assert.Null(GlobalData.User);
         }

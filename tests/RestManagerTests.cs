@@ -71,6 +71,22 @@ namespace DigiBook.Tests
         }
 
         [Fact]
+        public void RegisterSetsThePasswordAndPerfectRegistInfoTheSchool()
+        {
+            ServerEnv.Init();
+            DigiContext.CurrentUser = null;
+            var step = new ClickNextStep.Request { UserType = "1", ToPhoneEmail = "zhao@example.com", UserName = "zhaolaoshi", AuthCode = "1234", UserPassword = "Zhao@4001", RealName = "赵老师" };
+            var registered = RestManager.CallRest<ClickNextStep.Request, ClickNextStep.Response>(step, step.RespType);
+            Assert.Equal(200, registered.Code);
+            Assert.Equal(200, Login("zhaolaoshi", "Zhao@4001").Code);
+
+            var info = new PerfectRegistInfo.Request { Uuid = registered.Body.TerminalUser, UserType = "1", schoolId = "s-4001" };
+            Assert.Equal(200, RestManager.CallRest<PerfectRegistInfo.Request, PerfectRegistInfo.Response>(info, info.RespType).Code);
+            var check = new CheckNameEmail.Request { TerminalUserName = "zhaolaoshi" };
+            Assert.Equal("s-4001", RestManager.CallRest<CheckNameEmail.Request, CheckNameEmail.Response>(check, check.RespType).Body.TerminalUser.CheckNameEmail.SchoolId);
+        }
+
+        [Fact]
         public void UploadFileSendsTheBytesAsMultipart()
         {
             ServerEnv.SignIn("listudent", "Study@2001");

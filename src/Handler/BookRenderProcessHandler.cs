@@ -1,5 +1,4 @@
 using System;
-using System.Windows.Forms;
 using Xilium.CefGlue;
 using Xilium.CefGlue.Wrapper;
 
@@ -18,7 +17,6 @@ namespace DigiBook.Handler
             string strReturn = string.Empty;
             if (name == "CallSharp" && arguments.Length >= 2)
             {
-                MessageBox.Show("进来了1");
                 try
                 {
                     CallNative(arguments[0].GetStringValue(), arguments[1].GetStringValue());
@@ -63,7 +61,6 @@ namespace DigiBook.Handler
         }
         protected override void OnWebKitInitialized()
         {
-            MessageBox.Show("Test");
             bookv8Handler = new BookAv8Handler();
             CefRuntime.RegisterExtension("digicef", @"function digicef() { }
             if (!digicef)digicef={};

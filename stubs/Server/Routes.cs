@@ -32,7 +32,7 @@ namespace StandIn.Server
             else if (m == "GET" && p == "/public/v2/userEnter") call.Reply(403, Error(403, "licence login is not accepted"));
             else if (m == "GET" && p == "/public/v1/userEnter/checkNameEmail") CheckNameEmail(call);
             else if (m == "GET" && p == "/public/v1/userEnter/checkRegist") CheckRegist(call);
-            else if (m == "GET" && p == "/public/v1/userEnter/clickNextStep") ClickNextStep(call);
+            else if (m == "POST" && p == "/public/v1/userEnter/clickNextStep") ClickNextStep(call);
             else if (m == "GET" && p == "/public/v1/userEnter/getCurriculumByStage") CurriculumByStage(call);
             else if (m == "PATCH" && p == "/public/v1/userEnter/perfectRegistInfo") PerfectRegistInfo(call);
             else if (m == "PATCH" && p == "/public/v1/userEnter/resetTerminalPassword") ResetPassword(call);
@@ -156,7 +156,7 @@ namespace StandIn.Server
 
         private void ClickNextStep(Call call)
         {
-            var q = call.Query;
+            var q = call.Form;
             if (string.IsNullOrEmpty(q["authCode"]) || string.IsNullOrEmpty(q["userPassword"]))
             {
                 call.Reply(400, Error(400, "verification code and password are needed"));
@@ -216,7 +216,7 @@ namespace StandIn.Server
             }
             if (int.TryParse(q["userType"], out int type)) user.UserType = type;
             if (int.TryParse(q["studySection"], out int section)) user.StudySection = section;
-            user.SchoolId = q["SchoolId"] ?? user.SchoolId;
+            user.SchoolId = q["schoolId"] ?? user.SchoolId;
             user.Grade = q["grade"] ?? user.Grade;
             user.CurriculumIds = q["curriculumIds"] ?? user.CurriculumIds;
             call.Reply(200, Ok(new { }));
@@ -224,18 +224,18 @@ namespace StandIn.Server
 
         private void ResetPassword(Call call)
         {
-            User user = FindByName(call.Query["terminalUserName"]);
+            User user = FindByName(call.Form["terminalUserName"]);
             if (user == null)
             {
                 call.Reply(404, Error(404, "unknown user"));
             }
-            else if (string.IsNullOrEmpty(call.Query["newPassword"]))
+            else if (string.IsNullOrEmpty(call.Form["newPassword"]))
             {
                 call.Reply(400, Error(400, "new password missing"));
             }
             else
             {
-                user.Password = call.Query["newPassword"];
+                user.Password = call.Form["newPassword"];
                 call.Reply(200, Ok(new { terminalUser = Record(user) }));
             }
         }

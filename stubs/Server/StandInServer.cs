@@ -101,7 +101,7 @@ namespace StandIn.Server
             Path = context.Request.Url.AbsolutePath.TrimEnd('/');
             Query = ParseQuery(context.Request.Url.Query);
             Token = context.Request.Headers["token"];
-            Form = new NameValueCollection();
+            Form = new NameValueCollection(StringComparer.Ordinal);
             Files = new Dictionary<string, KeyValuePair<string, byte[]>>();
             if (context.Request.HasEntityBody)
             {
@@ -147,12 +147,13 @@ namespace StandIn.Server
         }
 
         /// <summary>
-        /// Url-encoded pairs ("a=1&amp;b=2", a leading "?" allowed). System.Web is not used: under
-        /// Mono it replaces the process's configuration (App.config's appSettings read empty).
+        /// Url-encoded pairs ("a=1&amp;b=2", a leading "?" allowed); names are case-sensitive, as a
+        /// service reads them. System.Web is not used: under Mono it replaces the process's
+        /// configuration (App.config's appSettings read empty).
         /// </summary>
         private static NameValueCollection ParseQuery(string text)
         {
-            var pairs = new NameValueCollection();
+            var pairs = new NameValueCollection(StringComparer.Ordinal);
             foreach (string pair in text.TrimStart('?').Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
             {
                 int eq = pair.IndexOf('=');

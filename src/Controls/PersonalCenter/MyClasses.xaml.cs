@@ -28,7 +28,7 @@ namespace DigiBook.Controls.PersonalCenter
 
 		private void Control_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
 		{
-			if (Visibility == Visibility.Visible)
+			if (IsVisible)
 			{
 				LoadClassList();
 				return;
@@ -50,10 +50,10 @@ namespace DigiBook.Controls.PersonalCenter
 				for (int i = 0; i < response.Body.List.Count; i++)
 				{
 					ClassListResponse.List clazz = response.Body.List[i];
-					// The saved index is matched against the position in the response, not in the
-					// list box, so selection survives reloads as long as the server keeps its
-					// order.
-					if (classSelIndex == i)
+					// The saved index is matched against the position in the list box, which skips
+					// entries without class info, so selection survives reloads as long as the
+					// server keeps its order.
+					if (classSelIndex == class_list.Items.Count && clazz != null && clazz.AppClass != null)
 					{
 						className = clazz.ClassId;
 						isClassSelectedExist = true;
@@ -70,10 +70,10 @@ namespace DigiBook.Controls.PersonalCenter
 				}
 				// The saved index no longer exists, for example after the class list shrank, so
 				// fall back to the first class.
-				if (!isClassSelectedExist && response.Body.List.Count > 0)
+				if (!isClassSelectedExist && class_list.Items.Count > 0)
 				{
 					classSelIndex = 0;
-					className = response.Body.List[0].ClassId;
+					className = ((ListBoxItem)class_list.Items[0]).DataContext as string;
 				}
 				class_list.UpdateLayout();
 				class_list.SelectedIndex = classSelIndex;

@@ -20,6 +20,10 @@ namespace DigiBook.LANTEVAN.Utils
             }
 
             ResultModel resultModel = JsonUtils.Deserialize<ResultModel>(str);
+            if (resultModel?.LoginData == null)
+            {
+                return resultModel;
+            }
             resultModel.LoginData.UserName = dict["username"];
             resultModel.LoginData.Password = dict["password"];
             return resultModel;

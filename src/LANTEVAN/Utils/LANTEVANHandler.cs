@@ -2,6 +2,7 @@ using DigiBook.Entity;
 using DigiBook.LANTEVAN.Entitys;
 using NLog;
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace DigiBook.LANTEVAN.Utils
@@ -24,6 +25,9 @@ namespace DigiBook.LANTEVAN.Utils
                 return false;
             try
             {
+                var check = HttpUtils.GetLoginResult(new Dictionary<string, string>() { { "username", name }, { "password", password } });
+                if (check?.LoginData == null)
+                    return false;
                 var result = HttpUtils.GetNewLoginResult(name);
                 if (result != null && result.DataMap != null)
                 {

@@ -9,7 +9,7 @@ namespace DigiBook.Models.UserEnter
         /// UserType here carries the flow ("1" register, "2" reset), not the role. Which of the
         /// other fields are needed depends on that flow.
         /// </summary>
-        public class Request : RequestBase, IPlatformApplication, IMethodGet, IServicePublic, IDataTypeQuery
+        public class Request : RequestBase, IPlatformApplication, IMethodPost, IServicePublic, IDataTypeBodyForm
         {
             /// <summary>
             /// 用户类型 1:注册  2:重置密码

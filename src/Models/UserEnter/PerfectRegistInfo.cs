@@ -31,7 +31,7 @@ namespace DigiBook.Models.UserEnter
             /// <summary>
             /// 学校名字id
             /// </summary>
-            [Newtonsoft.Json.JsonProperty("SchoolId")]
+            [Newtonsoft.Json.JsonProperty("schoolId")]
             public string schoolId { get; set; }
     
             /// <summary>

@@ -8,7 +8,7 @@ namespace DigiBook.Models.UserEnter
         /// <summary>
         /// PATCH request that sets a new password by user name.
         /// </summary>
-        public class Request : RequestBase, IPlatformApplication, IMethodPatch, IServicePublic, IDataTypeQuery
+        public class Request : RequestBase, IPlatformApplication, IMethodPatch, IServicePublic, IDataTypeBodyForm
         {
             /// <summary>
             /// 读乐用户名，userEnter生成
