@@ -26,8 +26,10 @@ namespace DigiBook.Dialog
             {
                 _instance = new AboutWindow();
                 _instance.Owner=hwn;
-                // ShowDialog does not return until the window closes.
+                // ShowDialog does not return until the window closes, by any means; the closed
+                // window is then dropped so the next Open builds a new one.
                 _instance.ShowDialog();
+                _instance = null;
             }
             else
             {

@@ -378,11 +378,15 @@ namespace DigiBook
             foreach (var bitem in wpGrade.Children)
             {
                 Button btnItem = bitem as Button;
-                // This only makes buttons whose text is in gradeArr visible. Every other button
-                // keeps its current Visibility. The "全部" button is also checked against the list.
-                if (gradeArr.Exists(o => o == (string)btnItem.Content))
+                // Buttons whose text is in gradeArr are shown and the others hidden; the leading
+                // "全部" button always stays.
+                if (gradeArr.Exists(o => o == (string)btnItem.Content) || (string)btnItem.Content == "全部")
                 {
                     btnItem.Visibility = Visibility.Visible;
+                }
+                else
+                {
+                    btnItem.Visibility = Visibility.Collapsed;
                 }
             }
         }

@@ -24,11 +24,11 @@ namespace DigiBook
                 _instance = new FeedBackWindow();
                 _instance.Owner = hwn;
                 _instance.ShowDialog();
-               
+                _instance = null;
             }
 
-            // ShowDialog blocks until the dialog closes. If it was closed through Shut, _instance
-            // is null here and the rest is skipped.
+            // ShowDialog blocks until the dialog closes, through Shut or any other close; the
+            // closed window is dropped, so _instance is null here and the rest is skipped.
             if (_instance == null) return;
 
             _instance.setCenter();

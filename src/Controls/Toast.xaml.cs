@@ -99,6 +99,11 @@ namespace DigiBook.Controls {
         }
 
         public static void Show(Panel owner, Dictionary<DependencyProperty, Object> dpvs, string msg) {
+            // The Toast is built on the owner's thread, whichever thread calls.
+            if (!owner.Dispatcher.CheckAccess()) {
+                owner.Dispatcher.BeginInvoke(new Action(() => Show(owner, dpvs, msg)));
+                return;
+            }
             Toast toast = new Toast();
             toast.tbMsg.Text = msg;
             toast.Owner = owner;

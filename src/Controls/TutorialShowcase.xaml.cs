@@ -56,10 +56,11 @@ namespace DigiBook.Controls {
             this.InitializeComponent();
         }
         public void show() {
+            // Shown first, so a missing folder or a failed load can still hide it.
+            this.Visibility = Visibility.Visible;
             // The old value is passed as "" so the folder is re-read and shown from the first
             // picture even when ImgFolder is unchanged.
             TutorialShowcase.OnValueChanged(this, new DependencyPropertyChangedEventArgs(ImgFolderProperty, "", ImgFolder));
-            this.Visibility = Visibility.Visible;
         }
         private void Image_MouseUp(object sender, System.Windows.Input.MouseButtonEventArgs e) {
             // Clicking past the last picture hides the control and leaves the index equal to the

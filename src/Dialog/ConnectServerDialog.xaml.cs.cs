@@ -30,12 +30,14 @@ namespace DigiBook.Dialog
         {
             // Only one instance exists at a time. ShowDialog blocks here until the dialog closes,
             // so a call that arrives while it is open takes the else branch and brings the
-            // existing window forward instead of opening a second one.
+            // existing window forward instead of opening a second one. However it closed, the
+            // closed window is then dropped.
             if (_instance == null)
             {
                 _instance = new ConnectServerDialog();
                 _instance.Owner = hwn;
                 _instance.ShowDialog();
+                _instance = null;
             }
             else
             {

@@ -114,7 +114,7 @@ namespace DigiBook.Dialog
             }
         }
 
-        public void StartDigiBookLauncher(string parameter)
+        public bool StartDigiBookLauncher(string parameter)
         {
             try
             {
@@ -137,7 +137,9 @@ namespace DigiBook.Dialog
             catch (Exception ex)
             {
                 logger.Error("更新程序： " + ex);
+                return false;
             }
+            return true;
         }
 
         /// <summary>
@@ -159,7 +161,9 @@ namespace DigiBook.Dialog
             // 增量更新
             if (UpdateType == "0")
             {
-                StartDigiBookLauncher(DigiBook.Dialog.AboutWindow.AssemblyDescription);
+                // Without a running launcher the program stays open.
+                if (!StartDigiBookLauncher(DigiBook.Dialog.AboutWindow.AssemblyDescription))
+                    return;
 
                 // 退出主程序 杀进程判断条件 读取进程文件，若过程中有更新的情况则不按回车是否的情况下 会出现未关闭进程
                 if (this.Owner is DigiBook.Dialog.AboutWindow)
@@ -567,7 +571,7 @@ namespace DigiBook.Dialog
 
                     this.Owner.Close();
                 }));
-            }).Start();
+            }) { IsBackground = true }.Start();
         }
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
@@ -684,7 +688,7 @@ namespace DigiBook.Dialog
             string xmlFile = System.IO.Path.Combine(System.Windows.Forms.Application.StartupPath, @"config\Recordconfig.XML");
             string dt_temp = "";
             string verRemote = "";
-            XmlReader reader;
+            XmlReader reader = null;
             try
             {
                 //读取xml，获得LastTime
@@ -713,6 +717,7 @@ namespace DigiBook.Dialog
             }
             catch (Exception e)
             {
+                reader?.Close();
                 logger.Log(NLog.LogLevel.Error, "记录时间与版本号失败: " + e.Message);
             }
             dateTime = dt_temp;
