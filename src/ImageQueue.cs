@@ -93,7 +93,7 @@ namespace DigiBook
                     {
                         logger.Error(exp);
                     }
-                    using (FileStream fileStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))
+                    using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                     {
                         byte[] bArr = new byte[1024];
                         int size = stream.Read(bArr, 0, (int)bArr.Length);
@@ -103,9 +103,9 @@ namespace DigiBook
                             size = stream.Read(bArr, 0, (int)bArr.Length);
                         }
 
-                        // ContentLength is -1 when the server sends no length, so such downloads
-                        // are always reported as not full.
-                        if (fileStream.Length != response.ContentLength)
+                        // ContentLength is -1 when the server sends no length; such a download
+                        // ends with the stream and counts as full.
+                        if (response.ContentLength >= 0 && fileStream.Length != response.ContentLength)
                         {
                             IsFull = false;
 
@@ -148,10 +148,10 @@ namespace DigiBook
                 }
                 if (t != null)
                 {
-                    Uri u = new Uri(t.url);
                     BitmapImage bmp = null;
                     try
                     {
+                        Uri u = new Uri(t.url);
                         // Only the exact schemes "http" and "file" are handled; any other scheme
                         // leaves bmp null and no callback is raised.
                         if ("http".Equals(u.Scheme, StringComparison.CurrentCultureIgnoreCase))
@@ -206,7 +206,7 @@ namespace DigiBook
                         }
                         else if ("file".Equals(u.Scheme, StringComparison.CurrentCultureIgnoreCase))
                         {
-                            using (FileStream fileStream = new FileStream(t.url, FileMode.Open))
+                            using (FileStream fileStream = new FileStream(u.LocalPath, FileMode.Open))
                             {
                                 bmp = new BitmapImage();
                                 bmp.BeginInit();

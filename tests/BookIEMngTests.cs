@@ -74,6 +74,13 @@ namespace DigiBook.Tests
             var again = await Run(m => m.ImportAsync(new[] { gepbook }));
             Assert.Equal(BookIEMng.IE_STATUS_BOOK_EXISTS, again.IEStatus);
 
+            // A book folder without its database rows is not packed.
+            var unknown = new Book { Uuid = "ie-none-" + Guid.NewGuid().ToString("N"), BookName = "Unknown", IssueVersion = "v1" };
+            Directory.CreateDirectory(Path.GetDirectoryName(DigiUtil.GetBookPDFullName(unknown.Uuid)));
+            var notPacked = await Run(m => m.ExportAsync(new List<Book> { unknown }, outDir));
+            Assert.Equal(BookIEMng.IE_STATUS_DB_ERROR, notPacked.IEStatus);
+            Assert.False(File.Exists(Path.Combine(outDir, "Unknown.gepbook")));
+
             var missing = await Run(m => m.ImportAsync(new[] { Path.Combine(outDir, "none.gepbook") }));
             Assert.Equal(BookIEMng.IE_STATUS_SRC_NOT_EXISTS, missing.IEStatus);
 

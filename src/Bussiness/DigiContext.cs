@@ -39,7 +39,7 @@ namespace DigiBook.Bussiness
             // becomes empty too.
             set  // 要尝试创建目录，所以用set
             {
-                string path = value;
+                string path = value ?? "";
                 // 目录不存在，尝试创建目录
                 if (!string.IsNullOrEmpty(path) && !System.IO.Directory.Exists(path))
                 {

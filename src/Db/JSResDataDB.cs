@@ -92,7 +92,8 @@ namespace DigiBook.Db
         /// <summary>
         /// Reports whether fieldName appears anywhere in the table's stored CREATE statement. This
         /// is a substring test: a name contained inside another column name also counts as present.
-        /// If the table is missing or the lookup throws, the result is false.
+        /// If the table is missing the result is false; if the lookup throws, so does this, and
+        /// the table is kept.
         /// </summary>
         private static bool IsFieldExist(SQLiteCommand cmd, string tableName, string fieldName)
         {
@@ -113,6 +114,7 @@ namespace DigiBook.Db
             catch (System.Exception e)
             {
                 logger.Error(e);
+                throw;
             }
 
             if (ret != null && ret.Contains(fieldName))
@@ -166,7 +168,14 @@ namespace DigiBook.Db
             {
                 if(!string.IsNullOrWhiteSpace(resData.Url))
                 {
-                    System.IO.File.Delete(resData.Url.StartsWith("file:///") ? resData.Url.Substring("file:///".Length) : resData.Url);
+                    try
+                    {
+                        System.IO.File.Delete(resData.Url.StartsWith("file:///") ? resData.Url.Substring("file:///".Length) : resData.Url);
+                    }
+                    catch (System.Exception ex)
+                    {
+                        logger.Error(ex);
+                    }
                 }
                 logger.Error(e);
                 return false;
@@ -593,12 +602,11 @@ namespace DigiBook.Db
                     SQLiteCommand createCmd = new SQLiteCommand(createSql);
                     createCmd.Connection = sqliteConnection;
                     int exeRet = createCmd.ExecuteNonQuery();
-                    // With no rows to insert, the result reflects the CREATE statement. For
-                    // SQLite, ExecuteNonQuery on a CREATE normally reports 0, so this usually
-                    // returns false even when the table was created.
+                    // With no rows to insert, the created table is the whole result. SQLite
+                    // reports 0 rows for a CREATE, so the count is not the measure.
                     if (sqlParams == null || sqlParams.Count <= 0)
                     {
-                        return exeRet > 0;
+                        return exeRet >= 0;
                     }
                     sqliteConnection.Close();
                 }

@@ -47,12 +47,15 @@ namespace DigiBook.Db
         {
             // CreateSubKey opens the key if it is present, so reading also creates it when absent.
             // Returns null when the value is not set.
-            RegistryKey tokenRegistry = ((RegistryKey)getRegistryKey(REGISTRY_KEY)).OpenSubKey(REGISTRY_PATH, true).CreateSubKey(SOFTWARE_NAME);
-            if (tokenRegistry == null)
+            using (RegistryKey software = ((RegistryKey)getRegistryKey(REGISTRY_KEY)).OpenSubKey(REGISTRY_PATH, true))
+            using (RegistryKey tokenRegistry = software.CreateSubKey(SOFTWARE_NAME))
             {
-                return null;
+                if (tokenRegistry == null)
+                {
+                    return null;
+                }
+                return tokenRegistry.GetValue(name)?.ToString();
             }
-            return tokenRegistry.GetValue(name)?.ToString();
         }
 
         /// <summary>
@@ -63,12 +66,15 @@ namespace DigiBook.Db
         public static void SetValue(string name, string value)
         {
             // A string value is stored as REG_SZ and replaces any existing value of that name.
-            RegistryKey tokenRegistry = ((RegistryKey)getRegistryKey(REGISTRY_KEY)).OpenSubKey(REGISTRY_PATH, true).CreateSubKey(SOFTWARE_NAME);
-            if (tokenRegistry == null)
+            using (RegistryKey software = ((RegistryKey)getRegistryKey(REGISTRY_KEY)).OpenSubKey(REGISTRY_PATH, true))
+            using (RegistryKey tokenRegistry = software.CreateSubKey(SOFTWARE_NAME))
             {
-                return;
+                if (tokenRegistry == null)
+                {
+                    return;
+                }
+                tokenRegistry.SetValue(name, value);
             }
-            tokenRegistry.SetValue(name, value);
         }
 
         /// <summary>

@@ -246,7 +246,11 @@ namespace DigiBook.Utils
                     System.IO.File.Delete(zipOutputStr);
                 }
 
-                ExportDBData(path, bsi.Uuid);
+                if (!ExportDBData(path, bsi.Uuid))
+                {
+                    IEStatus = IE_STATUS_DB_ERROR;
+                    return;
+                }
 
                 BookZipHelper.BookFolder = path;
                 BookZipHelper.BookId = bsi.Uuid;
@@ -321,6 +325,7 @@ namespace DigiBook.Utils
                                         }
                                     }
                                 }
+                                inputStream.Dispose();
 
                             }
                             catch (Exception exxx)
