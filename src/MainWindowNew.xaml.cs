@@ -149,11 +149,11 @@ namespace DigiBook
 
         public void createMsg(string msg)
         {
-            Dispatcher.BeginInvoke(new Action(() => Toast.Show(rootGrid, new Dictionary<DependencyProperty, object>
+            Toast.Show(rootGrid, new Dictionary<DependencyProperty, object>
             {
                 { Grid.RowSpanProperty, 2 },
                 { Grid.ColumnSpanProperty, 2 }
-            }, msg)));
+            }, msg);
         }
 
         /// <summary>

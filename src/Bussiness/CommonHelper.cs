@@ -1,5 +1,4 @@
 using DigiBook.Controls;
-using System;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -15,7 +14,7 @@ namespace DigiBook.Bussiness
         {
             if (owner != null && owner.IsVisible && owner.Content is Panel panel)
             {
-                owner.Dispatcher.BeginInvoke(new Action(() => Toast.Show(panel, null, msg)));
+                Toast.Show(panel, null, msg);
                 return;
             }
             MainWindowNew.Instance?.createMsg(msg);
