@@ -20,12 +20,12 @@ namespace DigiBook.Dialog
         private static bool IsCheckUpdate;
         private static AboutWindow _instance = null;
 
-        public static void Open(Window hwn)
+        public static void Open(Window owner)
         {
             if (_instance == null)
             {
                 _instance = new AboutWindow();
-                _instance.Owner=hwn;
+                _instance.Owner=owner;
                 // ShowDialog does not return until the window closes, by any means; the closed
                 // window is then dropped so the next Open builds a new one.
                 _instance.ShowDialog();

@@ -17,12 +17,12 @@ namespace DigiBook
     {
         private static FeedBackWindow _instance;
 
-        public static void Open(Window hwn)
+        public static void Open(Window owner)
         {
             if (_instance == null)
             {
                 _instance = new FeedBackWindow();
-                _instance.Owner = hwn;
+                _instance.Owner = owner;
                 _instance.ShowDialog();
                 _instance = null;
             }

@@ -26,7 +26,7 @@ namespace DigiBook.Dialog
         {
             InitializeComponent();
         }
-        public static void Open(Window hwn)
+        public static void Open(Window owner)
         {
             // Only one instance exists at a time. ShowDialog blocks here until the dialog closes,
             // so a call that arrives while it is open takes the else branch and brings the
@@ -35,7 +35,7 @@ namespace DigiBook.Dialog
             if (_instance == null)
             {
                 _instance = new ConnectServerDialog();
-                _instance.Owner = hwn;
+                _instance.Owner = owner;
                 _instance.ShowDialog();
                 _instance = null;
             }

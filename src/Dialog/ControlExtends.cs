@@ -63,7 +63,7 @@ namespace DigiBook.Dialog
         {
             // There is no null check, so control must not be null. Returns the new item's index as
             // computed on the UI thread.
-            return (int)control.Dispatcher.Invoke(new Func<int>(() =>
+            return control.Dispatcher.Invoke(new Func<int>(() =>
             {
                 return control.Items.Add(newItem);
             }));

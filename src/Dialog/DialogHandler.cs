@@ -58,11 +58,11 @@ namespace DigiBook.Dialog
             // The type is found by name: this class's namespace plus the enum member name, so each
             // Dialog value must match a class of the same name in this namespace; Type.GetType
             // throws if none is found, and ignoreCase lets the names differ only in letter case.
-            var factory = Activator.CreateInstance(Type.GetType(this.GetType().Namespace + "." + Enum.GetName(typeof(Dialog), diaType), true, true));
-            DialogCollection.Add(diaType, (factory as DialogControl));
+            var panel = Activator.CreateInstance(Type.GetType(this.GetType().Namespace + "." + Enum.GetName(typeof(Dialog), diaType), true, true));
+            DialogCollection.Add(diaType, (panel as DialogControl));
             // Every created panel stays in Body; only Show and Close change what is visible.
-            Body.Children.Add((factory as UserControl));
-            return factory as DialogControl;
+            Body.Children.Add((panel as UserControl));
+            return panel as DialogControl;
         }
 
         public void Show()

@@ -35,19 +35,19 @@ namespace DigiBook.Dialog
 			base.Visibility = Visibility.Hidden;
 			this.loading2.Visibility = Visibility.Hidden;
 			this.bsies = new List<Util.DB.Entity.Book>();
-			List<UIElement> list = new List<UIElement>();
+			List<UIElement> boxes = new List<UIElement>();
 			// The boxes are collected first and removed afterwards, because removing from Children
 			// while enumerating it throws.
-			foreach (UIElement current in this.Resource_Item_01.Children)
+			foreach (UIElement child in this.Resource_Item_01.Children)
 			{
-				if (current is CheckBox)
+				if (child is CheckBox)
 				{
-					list.Add(current);
+					boxes.Add(child);
 				}
 			}
-			foreach (UIElement current2 in list)
+			foreach (UIElement box in boxes)
 			{
-				this.Resource_Item_01.Children.Remove(current2);
+				this.Resource_Item_01.Children.Remove(box);
 			}
 		}
 
@@ -108,19 +108,19 @@ namespace DigiBook.Dialog
 		private void AllSelect_CbClick(object sender, RoutedEventArgs e)
 		{
 			// Tag names the WrapPanel whose boxes are toggled, such as Resource_Item_01.
-			string text = (sender as CheckBox).Tag?.ToString();
-			if (string.IsNullOrEmpty(text))
+			string panelName = (sender as CheckBox).Tag?.ToString();
+			if (string.IsNullOrEmpty(panelName))
 			{
 				return;
 			}
 			try
 			{
-				WrapPanel wrapPanel = base.FindName(text) as WrapPanel;
+				WrapPanel wrapPanel = base.FindName(panelName) as WrapPanel;
 				foreach (CheckBox checkBox in wrapPanel.Children)
 				{
 					// Each change raises Checked on the book box, so Cb_Checked keeps bsies in
 					// step. Boxes already checked raise nothing.
-					checkBox.IsChecked = new bool?(true);
+					checkBox.IsChecked = true;
 				}
 			}
 			catch (Exception ex)
@@ -131,17 +131,17 @@ namespace DigiBook.Dialog
 
 		private void AllUnselect_CbClick(object sender, RoutedEventArgs e)
 		{
-			string text = (sender as CheckBox).Tag?.ToString();
-			if (string.IsNullOrEmpty(text))
+			string panelName = (sender as CheckBox).Tag?.ToString();
+			if (string.IsNullOrEmpty(panelName))
 			{
 				return;
 			}
 			try
 			{
-				WrapPanel wrapPanel = base.FindName(text) as WrapPanel;
+				WrapPanel wrapPanel = base.FindName(panelName) as WrapPanel;
 				foreach (CheckBox checkBox in wrapPanel.Children)
 				{
-					checkBox.IsChecked = new bool?(false);
+					checkBox.IsChecked = false;
 				}
 			}
 			catch (Exception ex)
@@ -152,24 +152,24 @@ namespace DigiBook.Dialog
 
 		public void Init()
 		{
-			string empty = string.Empty;
+			string msg = string.Empty;
 			Util.DB.Entity.PageResult<Util.DB.Entity.Book> pageResult = null;
 			// All books are loaded as one page of up to 10000. On failure the error is logged and
 			// the panel stays empty.
-			if (!DBEngine.BookDao.ListByUser(DigiContext.CurrentUser.Uuid, 1, 10000, out pageResult, out empty))
+			if (!DBEngine.BookDao.ListByUser(DigiContext.CurrentUser.Uuid, 1, 10000, out pageResult, out msg))
 			{
-				ExportBook.logger.Error(empty);
+				ExportBook.logger.Error(msg);
 				return;
 			}
 			using (List<Util.DB.Entity.Book>.Enumerator enumerator = pageResult.Records.GetEnumerator())
 			{
 				while (enumerator.MoveNext())
 				{
-					Util.DB.Entity.Book current = enumerator.Current;
+					Util.DB.Entity.Book book = enumerator.Current;
 					CheckBox checkBox = new CheckBox();
-					checkBox.Content = current.BookName;
+					checkBox.Content = book.BookName;
 					// The Book is kept in Tag so Cb_Checked can map the box back to it.
-					checkBox.Tag = current;
+					checkBox.Tag = book;
 					checkBox.Checked += new RoutedEventHandler(this.Cb_Checked);
 					checkBox.Unchecked += new RoutedEventHandler(this.Cb_Checked);
 					this.Resource_Item_01.Children.Add(checkBox);

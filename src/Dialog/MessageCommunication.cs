@@ -189,19 +189,19 @@ namespace DigiBook.Dialog
         /// Init must run first so the load-more delegates exist. The teaching to-do list is loaded
         /// at once because its menu is checked by default in the XAML.
         /// </summary>
-        private MessageCommunication(Dictionary<string, bool> type)
+        private MessageCommunication(Dictionary<string, bool> unreadTypes)
         {
             InitializeComponent();
 
             Init();
             LoadTeachActive();
             #region 小红点Init
-            if (type != null)
+            if (unreadTypes != null)
             {
                 // Queued after Init's action, which creates the menus.
                 Dispatcher.BeginInvoke(new Action(() =>
                 {
-                    foreach (var t in type)
+                    foreach (var t in unreadTypes)
                     {
                         SetNews(t.Key, t.Value);
                     }
@@ -211,16 +211,16 @@ namespace DigiBook.Dialog
         }
 
         /// <summary>
-        /// Only one dialog exists at a time. Types, Owner and the callbacks are applied only when a
-        /// new instance is created. A later call just shows the existing one.
+        /// Only one dialog exists at a time. The unread types, Owner and the callbacks are applied
+        /// only when a new instance is created. A later call just shows the existing one.
         /// </summary>
-        public static void Show(Dictionary<string, bool> Types, Window Owner, MenuReadCallback callback0 = null, CloseCallback callback = null)
+        public static void Show(Dictionary<string, bool> unreadTypes, Window Owner, MenuReadCallback menuReadCallback = null, CloseCallback closeCallback = null)
         {
             if (Instance == null)
             {
-                Instance = new MessageCommunication(Types) { Owner = Owner };
-                Instance.OnMenuReadCallback += callback0;
-                Instance.OnCloseCallback += callback;
+                Instance = new MessageCommunication(unreadTypes) { Owner = Owner };
+                Instance.OnMenuReadCallback += menuReadCallback;
+                Instance.OnCloseCallback += closeCallback;
             }
             Instance.Show();
         }
@@ -372,14 +372,14 @@ namespace DigiBook.Dialog
         {
             if (sender is RadioButton menu && menu.Name != null)
             {
-                string attribute = menu.Name;
+                string menuName = menu.Name;
                 Task.Factory.StartNew(() =>
                 {
                     MenuEntity ReadMenu = null;
                     // The RadioButton names Teach, Interact and Notify must stay equal to the
                     // MessageType member names. Enum.Parse throws for any other name, and here it
                     // would throw inside the task.
-                    switch ((MessageType)Enum.Parse(typeof(MessageType), attribute))
+                    switch ((MessageType)Enum.Parse(typeof(MessageType), menuName))
                     {
                         case MessageType.Teach:
                             // The snapshot is taken before IsNews is cleared, so the callback
@@ -759,7 +759,7 @@ namespace DigiBook.Dialog
             List<TeachActiveEntity> res = new List<TeachActiveEntity>();
             try
             {
-                var data = MsgReq.ListNotices(1.ToString(), Page, PAGESIZE);
+                var data = MsgReq.ListNotices(((int)MessageType.Teach).ToString(), Page, PAGESIZE);
                 if (data != null)
                 {
                     if (data.Data?.Count > 0)
@@ -795,7 +795,7 @@ namespace DigiBook.Dialog
             List<SystemNotifyEntity> res = new List<SystemNotifyEntity>();
             try
             {
-                var data = MsgReq.ListNotices(0.ToString(), Page, PAGESIZE);
+                var data = MsgReq.ListNotices(((int)MessageType.Notify).ToString(), Page, PAGESIZE);
 
                 if (data != null)
                 {
@@ -834,7 +834,7 @@ namespace DigiBook.Dialog
             List<InteractCommentEntity> res = new List<InteractCommentEntity>();
             try
             {
-                var data = MsgReq.ListNotices(2.ToString(), Page, PAGESIZE);
+                var data = MsgReq.ListNotices(((int)MessageType.Interact).ToString(), Page, PAGESIZE);
 
                 if (data != null)
                 {
@@ -909,26 +909,26 @@ namespace DigiBook.Dialog
             {
                 if (element.DataContext is EntityBase entity)
                 {
-                    ItemsControl Comment = null;
+                    ItemsControl view = null;
                     switch (entity.Type)
                     {
                         case MessageType.Teach://待办
-                            Comment = TeachActive;
+                            view = TeachActive;
                             break;
                         case MessageType.Notify://系统通知
-                            Comment = SystemNotify;
+                            view = SystemNotify;
                             break;
                         case MessageType.Interact://用户互动
                             // User interaction items are removed from whichever sub-list is
                             // currently shown.
-                            Comment = ReceiveToggle.IsChecked == true ? ReceiveComment : TransmitComment;
+                            view = ReceiveToggle.IsChecked == true ? ReceiveComment : TransmitComment;
                             break;
                         default:
                             break;
                     }
-                    if (Comment != null)
+                    if (view != null)
                     {
-                        DeleteSimpleMessage(entity, Comment);
+                        DeleteSimpleMessage(entity, view);
                     }
                 }
             }
@@ -1000,14 +1000,14 @@ namespace DigiBook.Dialog
                             }
                         }
                     }
-                    else if ((int)entity.Type == 0)
+                    else if (entity.Type == MessageType.Notify)
                     {
                         //全部已读成功，刷新UI
                         if (SetReadStatus(type))
                         {
-                            if (SystemNotify.DataContext is List<SystemNotifyEntity> dataA)
+                            if (SystemNotify.DataContext is List<SystemNotifyEntity> data)
                             {
-                                dataA.ForEach(item =>
+                                data.ForEach(item =>
                                 {
                                     item.IsRead = true;
                                     item.OnPropertyChanged("IsRead");
@@ -1040,7 +1040,7 @@ namespace DigiBook.Dialog
                             Page = StartPage;
                         }
                     }
-                    else if ((int)entity.Type == 0)
+                    else if (entity.Type == MessageType.Notify)
                     {
                         if (DeleteNotify(type))
                         {
@@ -1094,10 +1094,9 @@ namespace DigiBook.Dialog
                 {
                     try
                     {
-                        var Account = "";
                         // Nothing happens without a logged-in user name, because the jump URL
                         // needs the account.
-                        Account = DigiBook.Utils.RestManager.User.UserName;
+                        var Account = DigiBook.Utils.RestManager.User.UserName;
                         if (!string.IsNullOrEmpty(Account))
                         {
                             // Msg.Jump is a URL template with {account} and {id} placeholders. If

@@ -76,9 +76,7 @@ namespace DigiBook.Dialog
         {
             get
             {
-                bool hasExists = File.Exists(this.DLPath);
-
-                return (hasExists ? "马上安装" : "立刻下载");
+                return (File.Exists(this.DLPath) ? "马上安装" : "立刻下载");
 
             }
 
@@ -88,9 +86,7 @@ namespace DigiBook.Dialog
         {
             get
             {
-                bool hasExists = File.Exists(this.DLPath);
-
-                return (hasExists ? Visibility.Hidden : Visibility.Visible);
+                return (File.Exists(this.DLPath) ? Visibility.Hidden : Visibility.Visible);
             }
         }
 
@@ -118,13 +114,13 @@ namespace DigiBook.Dialog
         {
             try
             {
-                string GepUpdaterPath = System.IO.Path.Combine(DigiBookLauncherFilePath, "DigiBookLauncher.exe");
+                string launcherPath = System.IO.Path.Combine(DigiBookLauncherFilePath, "DigiBookLauncher.exe");
 
                 //[1] 杀进程
                 KillProcByName("DigiBookLauncher");
 
                 System.Diagnostics.ProcessStartInfo p = new System.Diagnostics.ProcessStartInfo();
-                p.FileName = "\"" + GepUpdaterPath + "\"";
+                p.FileName = "\"" + launcherPath + "\"";
                 p.Arguments = "\"" + parameter + "\" update ";
                 p.CreateNoWindow = true;
                 p.UseShellExecute = true;
@@ -664,14 +660,14 @@ namespace DigiBook.Dialog
                 XmlElement root = xmlDocument.CreateElement("root");
                 xmlDocument.AppendChild(root);
 
-                XmlElement navigationBar = xmlDocument.CreateElement("Record");
+                XmlElement record = xmlDocument.CreateElement("Record");
                 XmlElement datetime = xmlDocument.CreateElement("DateTime");
                 datetime.InnerText = "";
-                navigationBar.AppendChild(datetime);
+                record.AppendChild(datetime);
                 XmlElement verArrRemote = xmlDocument.CreateElement("VerArrRemote");
                 verArrRemote.InnerText = "";
-                navigationBar.AppendChild(verArrRemote);
-                root.AppendChild(navigationBar);
+                record.AppendChild(verArrRemote);
+                root.AppendChild(record);
 
                 xmlDocument.Save(xmlFile);
                 //最后，将XML输出显示出来
@@ -707,10 +703,10 @@ namespace DigiBook.Dialog
                     reader = XmlReader.Create(xmlFile, settings);
                     xmlDocument.Load(reader);
                     XmlNode root = xmlDocument.SelectSingleNode("root");
-                    XmlNode navigationBar = root.SelectSingleNode("Record");
+                    XmlNode record = root.SelectSingleNode("Record");
 
-                    dt_temp = navigationBar.SelectSingleNode("DateTime").InnerText;
-                    verRemote = navigationBar.SelectSingleNode("VerArrRemote").InnerText;
+                    dt_temp = record.SelectSingleNode("DateTime").InnerText;
+                    verRemote = record.SelectSingleNode("VerArrRemote").InnerText;
                     reader.Close();
 
                 }
