@@ -21,7 +21,7 @@ namespace DigiBook
         /// <summary>
         /// 使用Queue对象用来保存一个先进先出的队列
         /// </summary>
-        private static Queue<ImageQueueInfo> Stacks;
+        private static Queue<ImageQueueInfo> PendingQueue;
         private class ImageQueueInfo
         {
             public Image image
@@ -40,7 +40,7 @@ namespace DigiBook
                 set;
             }
         }
-        public delegate void CompleteDelegate(Image i, string u, BitmapImage b);
+        public delegate void CompleteDelegate(Image image, string url, BitmapImage bitmap);
 
         /// <summary>
         /// 完成下载的回调
@@ -52,7 +52,7 @@ namespace DigiBook
         static ImageQueue()
         {
             CacheImage = new List<string>();
-            Stacks = new Queue<ImageQueueInfo>();
+            PendingQueue = new Queue<ImageQueueInfo>();
             autoEvent = new AutoResetEvent(true);
             // The event starts signalled, so the worker's first WaitOne returns at once. The
             // background flag keeps this thread from holding the process open at exit.
@@ -96,11 +96,11 @@ namespace DigiBook
                     using (FileStream fileStream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
                     {
                         byte[] bArr = new byte[1024];
-                        int size = stream.Read(bArr, 0, (int)bArr.Length);
+                        int size = stream.Read(bArr, 0, bArr.Length);
                         while (size > 0)
                         {
                             fileStream.Write(bArr, 0, size);
-                            size = stream.Read(bArr, 0, (int)bArr.Length);
+                            size = stream.Read(bArr, 0, bArr.Length);
                         }
 
                         // ContentLength is -1 when the server sends no length; such a download
@@ -115,7 +115,7 @@ namespace DigiBook
                 }
 
             }
-            catch (Exception exTimeout)
+            catch (Exception ex)
             {
                 #region
                 // Any exception, not only a timeout, retries with timeTry + 1, so one call makes
@@ -124,7 +124,7 @@ namespace DigiBook
                     return HttpDownloadFile(url, path, out IsFull, timeTry = timeTry + 1);
                 else
                 {
-                    logger.Error(exTimeout);
+                    logger.Error(ex);
                     return "";
                 }
                 #endregion
@@ -138,25 +138,25 @@ namespace DigiBook
         {
             while (true)
             {
-                ImageQueueInfo t = null;
-                lock (Stacks)
+                ImageQueueInfo info = null;
+                lock (PendingQueue)
                 {
-                    if (Stacks.Count > 0)
+                    if (PendingQueue.Count > 0)
                     {
-                        t = Stacks.Dequeue();
+                        info = PendingQueue.Dequeue();
                     }
                 }
-                if (t != null)
+                if (info != null)
                 {
                     BitmapImage bmp = null;
                     try
                     {
-                        Uri u = new Uri(t.url);
+                        Uri uri = new Uri(info.url);
                         // Only the exact schemes "http" and "file" are handled; any other scheme
                         // leaves bmp null and no callback is raised.
-                        if ("http".Equals(u.Scheme, StringComparison.CurrentCultureIgnoreCase))
+                        if ("http".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                         {
-                            string FileName = Path.Combine(GlobalData.BookCacheDir, t.id);
+                            string FileName = Path.Combine(GlobalData.BookCacheDir, info.id);
 
                             if (!Directory.Exists(GlobalData.BookCacheDir))
                             {
@@ -165,7 +165,7 @@ namespace DigiBook
                             try
                             {
                                 bool IsFull;
-                                string Result = HttpDownloadFile(t.url, FileName, out IsFull);
+                                string Result = HttpDownloadFile(info.url, FileName, out IsFull);
                                 // Goes on when the download returned a path, or when it failed but
                                 // a file from an earlier run is still on disk.
                                 if (Result != "" || (Result == "" && File.Exists(FileName)))
@@ -177,22 +177,22 @@ namespace DigiBook
                                         // local load queues a fresh download.
                                         if (IsFull)
                                         {
-                                            if (!CacheImage.Contains(t.id))
-                                                CacheImage.Add(t.id);
+                                            if (!CacheImage.Contains(info.id))
+                                                CacheImage.Add(info.id);
                                         }
                                         else
                                         {
                                             CacheImage.RemoveAll(cache =>
                                             {
-                                                return cache == t.id;
+                                                return cache == info.id;
                                             });
                                         }
                                     }
-                                    loadLocalImage(t, FileName);
+                                    loadLocalImage(info, FileName);
                                 }
                                 // An AutoResetEvent remembers a Set that arrives before WaitOne,
                                 // so an item queued after this check still wakes the worker.
-                                if (Stacks.Count <= 0)
+                                if (PendingQueue.Count <= 0)
                                 {
                                     autoEvent.WaitOne();
                                 }
@@ -204,9 +204,9 @@ namespace DigiBook
                                 File.Delete(FileName);
                             }
                         }
-                        else if ("file".Equals(u.Scheme, StringComparison.CurrentCultureIgnoreCase))
+                        else if ("file".Equals(uri.Scheme, StringComparison.CurrentCultureIgnoreCase))
                         {
-                            using (FileStream fileStream = new FileStream(u.LocalPath, FileMode.Open))
+                            using (FileStream fileStream = new FileStream(uri.LocalPath, FileMode.Open))
                             {
                                 bmp = new BitmapImage();
                                 bmp.BeginInit();
@@ -226,15 +226,15 @@ namespace DigiBook
                                 // the UI thread use it.
                                 bmp.Freeze();
                             }
-                            // t.image must not be null here; an exception from this call is caught
+                            // info.image must not be null here; an exception from this call is caught
                             // and logged below.
-                            t.image.Dispatcher.BeginInvoke(new Action<ImageQueueInfo, BitmapImage>((i, bp) =>
+                            info.image.Dispatcher.BeginInvoke(new Action<ImageQueueInfo, BitmapImage>((queued, bitmap) =>
                             {
                                 if (OnComplete != null)
                                 {
-                                    OnComplete(i.image, i.url, bp);
+                                    OnComplete(queued.image, queued.url, bitmap);
                                 }
-                            }), t, bmp);
+                            }), info, bmp);
                         }
                     }
                     catch (Exception ex)
@@ -243,7 +243,7 @@ namespace DigiBook
                         continue;
                     }
                 }
-                if (Stacks.Count <= 0)
+                if (PendingQueue.Count <= 0)
                 {
                     autoEvent.WaitOne();
                 }
@@ -263,9 +263,9 @@ namespace DigiBook
             {
                 return;
             }
-            ImageQueueInfo t = new ImageQueueInfo() { url = url, image = img, id = id };
+            ImageQueueInfo info = new ImageQueueInfo() { url = url, image = img, id = id };
 
-            string FileName = Path.Combine(GlobalData.BookCacheDir, t.id);
+            string FileName = Path.Combine(GlobalData.BookCacheDir, info.id);
             bool enqueue = true;
             // A cached file is shown without queuing. loadLocalImage may queue a fresh download
             // later, with loadChache false so the cache is skipped.
@@ -273,7 +273,7 @@ namespace DigiBook
             {
                 try
                 {
-                    loadLocalImage(t, FileName);
+                    loadLocalImage(info, FileName);
                     enqueue = false;
                 }
                 catch (Exception ex)
@@ -292,18 +292,18 @@ namespace DigiBook
             }
             if (enqueue)
             {
-                lock (Stacks)
+                lock (PendingQueue)
                 {
                     // A request whose url is already waiting is dropped, even if its control or id
                     // differs.
-                    foreach (var it in Stacks)
+                    foreach (var it in PendingQueue)
                     {
-                        if (it.url == t.url)
+                        if (it.url == info.url)
                         {
                             return;
                         }
                     }
-                    Stacks.Enqueue(t);
+                    PendingQueue.Enqueue(info);
                     //启用在当前位置无限期等待信号的通知
                     autoEvent.Set();
                 }
@@ -312,18 +312,18 @@ namespace DigiBook
         /// <summary>
         /// 加载本地缓存图片并触发回调
         /// </summary>
-        /// <param name="t"></param>
+        /// <param name="info"></param>
         /// <param name="FileName"></param>
-        private static void loadLocalImage(ImageQueueInfo t, string FileName)
+        private static void loadLocalImage(ImageQueueInfo info, string FileName)
         {
             logger.Debug(FileName);
             // Reading and decoding run on the image's dispatcher; this thread only posts the work.
             // Nothing happens when image is null.
             new Thread(new ThreadStart(delegate ()
             {
-                if (t.image != null)
+                if (info.image != null)
                 {
-                    t.image.Dispatcher.BeginInvoke(new Action<ImageQueueInfo, string>((i, fileName) =>
+                    info.image.Dispatcher.BeginInvoke(new Action<ImageQueueInfo, string>((queued, fileName) =>
                     {
                         lock (CacheImage) //多次尝试加载会死锁 添加lock队列等待渲染时间
                         {
@@ -344,15 +344,15 @@ namespace DigiBook
 
                                 var clone = bi.Clone();
                                 if (OnComplete != null)
-                                    OnComplete(i.image, i.url, clone);
+                                    OnComplete(queued.image, queued.url, clone);
 
                                 // An id not yet in CacheImage means no complete download has been
                                 // recorded, so the cached copy is shown and a download is queued
                                 // too.
-                                if (!CacheImage.Contains(i.id))
+                                if (!CacheImage.Contains(queued.id))
                                 {
-                                    CacheImage.Add(i.id);
-                                    Queue(i.image, i.url, i.id, false);//队列触发渲染
+                                    CacheImage.Add(queued.id);
+                                    Queue(queued.image, queued.url, queued.id, false);//队列触发渲染
                                 }
                             }
                             catch (Exception ex)
@@ -361,18 +361,18 @@ namespace DigiBook
                                 // After a failure, CacheImage counts how often this id has been
                                 // added. With count < 5, a file that keeps failing is queued again
                                 // at most five times.
-                                int count = CacheImage.FindAll(image =>
+                                int count = CacheImage.FindAll(cache =>
                                  {
-                                     return image == i.id;
+                                     return cache == queued.id;
                                  }).Count;
-                                if (!string.IsNullOrWhiteSpace(i.url) && count < 5)
+                                if (!string.IsNullOrWhiteSpace(queued.url) && count < 5)
                                 {
-                                    CacheImage.Add(i.id);
-                                    ImageQueue.Queue(i.image, i.url, i.id, false);//队列触发渲染
+                                    CacheImage.Add(queued.id);
+                                    ImageQueue.Queue(queued.image, queued.url, queued.id, false);//队列触发渲染
                                 }
                             }
                         }
-                    }), t, FileName);
+                    }), info, FileName);
                 }
             })).Start();
         }

@@ -58,13 +58,12 @@ namespace DigiBook.Db
         /// </summary>
         private static void createTable()
         {
-            string sql = _createTableSql;
             try
             {
                 using (SQLiteConnection conn = new SQLiteConnection(Common._connStr))
                 {
                     conn.Open();
-                    new SQLiteCommand(sql)
+                    new SQLiteCommand(_createTableSql)
                     {
                         Connection = conn
                     }.ExecuteNonQuery();
@@ -335,7 +334,7 @@ namespace DigiBook.Db
         /// </summary>
         public static List<string> GetSelectedUndownloadIds(string bookId)
         {
-            List<string> temp = new List<string>();
+            List<string> ids = new List<string>();
             try
             {
                 using (SQLiteConnection conn = new SQLiteConnection(Common._connStr))
@@ -349,19 +348,19 @@ namespace DigiBook.Db
                     sqlAdapter.Dispose();
                     if (ds.Tables.Count <= 0)
                     {
-                        return temp;
+                        return ids;
                     }
                     foreach (DataRow row in ds.Tables[0].Rows)
                     {
-                        temp.Add(Common.toString(row, "id"));
+                        ids.Add(Common.toString(row, "id"));
                     }
-                    return temp;
+                    return ids;
                 }
             }
             catch (Exception ex)
             {
                 logger.Error(ex);
-                return temp;
+                return ids;
             }
         }
 

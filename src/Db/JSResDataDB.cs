@@ -67,13 +67,12 @@ namespace DigiBook.Db
                     cmd.ExecuteNonQuery();
 
                     //更新本地数据表
-                    bool fields = IsFieldExist(cmd, "res", "origin_url");
+                    bool hasOriginUrl = IsFieldExist(cmd, "res", "origin_url");
                     // An older table without origin_url cannot take the eleven-column insert, so
                     // it is rebuilt from the current schema instead of being altered.
-                    if (!fields)
+                    if (!hasOriginUrl)
                     {
-                        string sql = "DROP TABLE res;";
-                        cmd.CommandText = sql;
+                        cmd.CommandText = "DROP TABLE res;";
                         cmd.ExecuteNonQuery();
                         // The command was reused for the schema lookup, so the create text must be
                         // put back before it runs a second time.
@@ -248,16 +247,15 @@ namespace DigiBook.Db
                 using (SQLiteConnection conn = new SQLiteConnection(_connStr))
                 {
                     conn.Open();
-                    var sql = _listByBookIdPageSql;
-                    SQLiteCommand cmd1 = new SQLiteCommand(conn);
-                    cmd1.CommandText = sql;
-                    cmd1.Parameters.Add(new SQLiteParameter("@book_id", bookId));
-                    cmd1.Parameters.Add(new SQLiteParameter("@page", page));
+                    SQLiteCommand cmd = new SQLiteCommand(conn);
+                    cmd.CommandText = _listByBookIdPageSql;
+                    cmd.Parameters.Add(new SQLiteParameter("@book_id", bookId));
+                    cmd.Parameters.Add(new SQLiteParameter("@page", page));
 
                     DataSet ds = new DataSet();
-                    var osql = new SQLiteDataAdapter(cmd1);
-                    osql.Fill(ds);
-                    osql.Dispose();
+                    var adapter = new SQLiteDataAdapter(cmd);
+                    adapter.Fill(ds);
+                    adapter.Dispose();
                     foreach (DataRow row in ds.Tables[0].Rows)
                     {
                         JSResData jsResData = new JSResData();
@@ -299,17 +297,16 @@ namespace DigiBook.Db
                 using (SQLiteConnection conn = new SQLiteConnection(_connStr))
                 {
                     conn.Open();
-                    var sql = _listByBookIdPageRangeSql;
-                    SQLiteCommand cmd1 = new SQLiteCommand(conn);
-                    cmd1.CommandText = sql;
-                    cmd1.Parameters.Add(new SQLiteParameter("@book_id", bookId));
-                    cmd1.Parameters.Add(new SQLiteParameter("@pageStart", pageStart));
-                    cmd1.Parameters.Add(new SQLiteParameter("@pageEnd", pageEnd));
+                    SQLiteCommand cmd = new SQLiteCommand(conn);
+                    cmd.CommandText = _listByBookIdPageRangeSql;
+                    cmd.Parameters.Add(new SQLiteParameter("@book_id", bookId));
+                    cmd.Parameters.Add(new SQLiteParameter("@pageStart", pageStart));
+                    cmd.Parameters.Add(new SQLiteParameter("@pageEnd", pageEnd));
 
                     DataSet ds = new DataSet();
-                    var osql = new SQLiteDataAdapter(cmd1);
-                    osql.Fill(ds);
-                    osql.Dispose();
+                    var adapter = new SQLiteDataAdapter(cmd);
+                    adapter.Fill(ds);
+                    adapter.Dispose();
                     foreach (DataRow row in ds.Tables[0].Rows)
                     {
                         JSResData jsResData = new JSResData();
@@ -354,9 +351,9 @@ namespace DigiBook.Db
                     SQLiteCommand cmd = new SQLiteCommand(_selectSql + filter.Where().ToString());
                     cmd.Connection = conn;
                     DataSet ds = new DataSet();
-                    var osql = new SQLiteDataAdapter(cmd);
-                    osql.Fill(ds);
-                    osql.Dispose();
+                    var adapter = new SQLiteDataAdapter(cmd);
+                    adapter.Fill(ds);
+                    adapter.Dispose();
                     foreach (DataRow row in ds.Tables[0].Rows)
                     {
                         JSResData jsResData = new JSResData();
@@ -413,9 +410,9 @@ namespace DigiBook.Db
                     cmd.Connection = conn;
                     cmd.Parameters.Add(new SQLiteParameter("@book_id", bookId));
                     DataSet ds = new DataSet();
-                    var osql = new SQLiteDataAdapter(cmd);
-                    osql.Fill(ds);
-                    osql.Dispose();
+                    var adapter = new SQLiteDataAdapter(cmd);
+                    adapter.Fill(ds);
+                    adapter.Dispose();
                     foreach (DataRow row in ds.Tables[0].Rows)
                     {
                         JSResData jsResData = new JSResData();
@@ -458,9 +455,9 @@ namespace DigiBook.Db
                     cmd.Connection = conn;
                     cmd.Parameters.Add(new SQLiteParameter("@id", id));
                     var ds = new DataSet();
-                    var osql = new SQLiteDataAdapter(cmd);
-                    osql.Fill(ds);
-                    osql.Dispose();
+                    var adapter = new SQLiteDataAdapter(cmd);
+                    adapter.Fill(ds);
+                    adapter.Dispose();
                     if (ds.Tables[0].Rows.Count != 1)
                     {
                         return null;
@@ -584,7 +581,7 @@ namespace DigiBook.Db
             try
             {
                 // 获取数据库连接字符串
-                string bookDb = "Data Source=" + path + "; Password=<database-password>; Version=3;";
+                string connStr = "Data Source=" + path + "; Password=<database-password>; Version=3;";
                 // 动态创建数据表
 
                 string createSql = "create table if not exists " + QuoteName(TableName) + " (id TEXT";
@@ -596,7 +593,7 @@ namespace DigiBook.Db
                 }
                 createSql += ")";
 
-                using (SQLiteConnection sqliteConnection = new SQLiteConnection(bookDb))
+                using (SQLiteConnection sqliteConnection = new SQLiteConnection(connStr))
                 {
                     sqliteConnection.Open();
                     SQLiteCommand createCmd = new SQLiteCommand(createSql);
@@ -611,7 +608,7 @@ namespace DigiBook.Db
                     sqliteConnection.Close();
                 }
 
-                using (SQLiteConnection conn = new SQLiteConnection(bookDb))
+                using (SQLiteConnection conn = new SQLiteConnection(connStr))
                 {
                     conn.Open();
                     SQLiteTransaction transaction = conn.BeginTransaction();
@@ -682,19 +679,19 @@ namespace DigiBook.Db
             try
             {
                 // 获取数据库连接字符串
-                string cmdText = "Data Source=" + path + "; Password=<database-password>; Version=3;";
+                string connStr = "Data Source=" + path + "; Password=<database-password>; Version=3;";
 
                 string readSql = "SELECT * FROM " + QuoteName(TableName);
 
-                using (SQLiteConnection sqliteConnection = new SQLiteConnection(cmdText))
+                using (SQLiteConnection sqliteConnection = new SQLiteConnection(connStr))
                 {
                     sqliteConnection.Open();
                     SQLiteCommand readCmd = new SQLiteCommand(readSql);
                     readCmd.Connection = sqliteConnection;
                     DataSet ds = new DataSet();
-                    var adam = new SQLiteDataAdapter(readCmd);
-                    adam.Fill(ds);
-                    adam.Dispose();
+                    var adapter = new SQLiteDataAdapter(readCmd);
+                    adapter.Fill(ds);
+                    adapter.Dispose();
                     List<Dictionary<string, object>> allDicData = new List<Dictionary<string, object>>();
                     foreach (DataRow row in ds.Tables[0].Rows)
                     {

@@ -48,13 +48,13 @@ namespace DigiBook.Db
             // CreateSubKey opens the key if it is present, so reading also creates it when absent.
             // Returns null when the value is not set.
             using (RegistryKey software = ((RegistryKey)getRegistryKey(REGISTRY_KEY)).OpenSubKey(REGISTRY_PATH, true))
-            using (RegistryKey tokenRegistry = software.CreateSubKey(SOFTWARE_NAME))
+            using (RegistryKey appKey = software.CreateSubKey(SOFTWARE_NAME))
             {
-                if (tokenRegistry == null)
+                if (appKey == null)
                 {
                     return null;
                 }
-                return tokenRegistry.GetValue(name)?.ToString();
+                return appKey.GetValue(name)?.ToString();
             }
         }
 
@@ -67,13 +67,13 @@ namespace DigiBook.Db
         {
             // A string value is stored as REG_SZ and replaces any existing value of that name.
             using (RegistryKey software = ((RegistryKey)getRegistryKey(REGISTRY_KEY)).OpenSubKey(REGISTRY_PATH, true))
-            using (RegistryKey tokenRegistry = software.CreateSubKey(SOFTWARE_NAME))
+            using (RegistryKey appKey = software.CreateSubKey(SOFTWARE_NAME))
             {
-                if (tokenRegistry == null)
+                if (appKey == null)
                 {
                     return;
                 }
-                tokenRegistry.SetValue(name, value);
+                appKey.SetValue(name, value);
             }
         }
 

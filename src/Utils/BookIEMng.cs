@@ -118,12 +118,12 @@ namespace DigiBook.Utils
             }
             else
             {
-                var ds = e.Argument as Dictionary<string, object>;
-                if (ds == null)
+                var exportArgs = e.Argument as Dictionary<string, object>;
+                if (exportArgs == null)
                     return;
 
-                List<Book> bsies = ds["bsies"] as List<Book>;
-                string destDir = ds["destDir"] as string;
+                List<Book> bsies = exportArgs["bsies"] as List<Book>;
+                string destDir = exportArgs["destDir"] as string;
                 if (bsies == null || string.IsNullOrEmpty(destDir))
                     return;
                 foreach (var bsi in bsies)
@@ -142,10 +142,10 @@ namespace DigiBook.Utils
         public void ExportAsync(List<Book> bsies, string destDir)
         {
             isImport = false;
-            var ds = new Dictionary<string, object>();
-            ds["bsies"] = bsies;
-            ds["destDir"] = destDir;
-            this.bgWorker.RunWorkerAsync(ds);
+            var exportArgs = new Dictionary<string, object>();
+            exportArgs["bsies"] = bsies;
+            exportArgs["destDir"] = destDir;
+            this.bgWorker.RunWorkerAsync(exportArgs);
         }
 
         private void Import(string sourceZipFile)
@@ -306,15 +306,15 @@ namespace DigiBook.Utils
                                 using (FileStream fsOut = new FileStream(wholePath, FileMode.OpenOrCreate, FileAccess.ReadWrite,
                                     FileShare.ReadWrite))
                                 {
-                                    int num;
+                                    int bytesRead;
                                     byte[] buffer = new byte[2048];
                                     while (true)
                                     {
                                         try
                                         {
-                                            num = inputStream.Read(buffer, 0, buffer.Length);
-                                            if (num > 0)
-                                                fsOut.Write(buffer, 0, num);
+                                            bytesRead = inputStream.Read(buffer, 0, buffer.Length);
+                                            if (bytesRead > 0)
+                                                fsOut.Write(buffer, 0, bytesRead);
                                             else
                                                 break;
                                         }

@@ -86,9 +86,9 @@ namespace DigiBook.Controls.Browser
             ShowBooks();
         }
 
-        private void ImageQueue_OnComplete(Image i, string u, BitmapImage b)
+        private void ImageQueue_OnComplete(Image image, string url, BitmapImage bitmap)
         {
-            i.Source = b;
+            image.Source = bitmap;
         }
 
         /// <summary>

@@ -18,8 +18,8 @@ namespace DigiBook.LANTEVAN.Utils
             {
                 string pUserFilePath = Path.Combine(GlobalData.GetCurrentPath(), "Users", "log.log");
                 if (!File.Exists(pUserFilePath)) return;
-                string pPasswordBase64 = Base64.DecodeBase64(File.ReadAllText(pUserFilePath));
-                var pUsers = JsonUtils.Deserialize<Entity.LoginInfoModel[]>(pPasswordBase64);
+                string pUsersJson = Base64.DecodeBase64(File.ReadAllText(pUserFilePath));
+                var pUsers = JsonUtils.Deserialize<Entity.LoginInfoModel[]>(pUsersJson);
                 if (GlobalData.UserLogs != null)
                     GlobalData.UserLogs.Clear();
                 if (pUsers != null && pUsers.Length > 0)
@@ -57,7 +57,6 @@ namespace DigiBook.LANTEVAN.Utils
                 {
                     return;
                 }
-                string pUserFilePath = Path.Combine(GlobalData.GetCurrentPath(), "Users", "log.log");
 
                 if (GlobalData.UserLogs != null && GlobalData.UserLogs.Count > 0)
                 {
