@@ -18,10 +18,10 @@ namespace DigiBook.Controls
         static AccessJSONHelper()
         {
             #region 初始化 数据源
-            string uInfo = File.ReadAllText(System.AppDomain.CurrentDomain.BaseDirectory + @"\Access.json");
-            if (!string.IsNullOrEmpty(uInfo))
+            string accessJson = File.ReadAllText(System.AppDomain.CurrentDomain.BaseDirectory + @"\Access.json");
+            if (!string.IsNullOrEmpty(accessJson))
             {
-                _buryingPointEntity = JsonConvert.DeserializeObject<List<BuryingPointEntity>>(uInfo);
+                _buryingPointEntity = JsonConvert.DeserializeObject<List<BuryingPointEntity>>(accessJson);
             }
             #endregion
 

@@ -74,28 +74,28 @@ namespace DigiBook.Controls {
 
             tbContent.Margin = new Thickness(0);
             double width = this.GridMain.Width - this.tbContent.ActualWidth;
-            double width2 = width;
+            double scrollSeconds = width;
 
             if (width <= 0) {
-                width2 = width2 * -1;
+                scrollSeconds = scrollSeconds * -1;
             }
 
             // The speed is 30 px per second. For example, with grid 200 and text 500, width is
             // -300 and each pass takes 10 s.
-            width2 = width2 / 30;
+            scrollSeconds = scrollSeconds / 30;
             // Only text wider than the grid plus the button gets an animation. Otherwise the
             // storyboard stays empty and the text does not move.
             if ((tbContent.ActualWidth - GridMain.Width - btn.Width) > 0) {
                 taBackward.From = new Thickness(0, 0, 0, 0);
                 taBackward.To = new Thickness(width - 15, 0, 0, 0);
-                taBackward.Duration = TimeSpan.FromSeconds(width2);
+                taBackward.Duration = TimeSpan.FromSeconds(scrollSeconds);
                 Storyboard.SetTarget(taBackward, tbContent);
                 Storyboard.SetTargetProperty(taBackward,
                     new PropertyPath(TextBlock.MarginProperty));
 
                 taForward.From = new Thickness(width, 0, 0, 0);
                 taForward.To = new Thickness(15, 0, 0, 0);
-                taForward.Duration = TimeSpan.FromSeconds(width2);
+                taForward.Duration = TimeSpan.FromSeconds(scrollSeconds);
                 Storyboard.SetTarget(taForward, tbContent);
                 Storyboard.SetTargetProperty(taForward,
                     new PropertyPath(TextBlock.MarginProperty));

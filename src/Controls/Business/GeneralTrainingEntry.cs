@@ -56,7 +56,7 @@ namespace DigiBook.Controls.Business
             this.checkInCallBack = new CheckInCallBack(this.CheckInFinish);
         }
 
-        private void TeachertrainingEntry_Btnrefresh()
+        private void GeneralTrainingEntry_Btnrefresh()
         {
             teachertraining.Teachertraining_Btnrefresh();
             // The stored code is cleared before re-running the checked handler, so the refresh
@@ -80,7 +80,7 @@ namespace DigiBook.Controls.Business
             // dicCefBrowser; both places must keep the same spelling.
             teachertraining = new Teachertraining(mainWindow, Menu_webbrowser_Teachertraining, "SubjecTrainning", bookUrl);
             mainWindow.GridBusinessContaner.Children.Add(teachertraining);
-            teachertraining.Btnrefresh += TeachertrainingEntry_Btnrefresh;
+            teachertraining.Btnrefresh += GeneralTrainingEntry_Btnrefresh;
 
 
 
@@ -88,10 +88,10 @@ namespace DigiBook.Controls.Business
 
         private void GeneralTrainingEntry_Checked(object sender, RoutedEventArgs e)
         {
-            GeneralTrainingEntry tbnTeachertraining = sender as GeneralTrainingEntry;
-            if (tbnTeachertraining != null && tbnTeachertraining.Tag != null)
+            GeneralTrainingEntry entry = sender as GeneralTrainingEntry;
+            if (entry != null && entry.Tag != null)
             {
-                mainWindow.curCtlTag = tbnTeachertraining.Tag.ToString();
+                mainWindow.curCtlTag = entry.Tag.ToString();
             }
             BeginCheckIn(this.checkInCallBack);
             mainWindow.initTabItems(this);

@@ -16,8 +16,7 @@ namespace DigiBook.Controls.Business
 {
     /// <summary>
     /// Group-management tab. It runs the teaching-app 1.0 login check (cached for 60 seconds) and,
-    /// for users whose UserType is not 1, the appointment query. The handler names say TechApp, but
-    /// they are this tab's own handlers.
+    /// for users whose UserType is not 1, the appointment query.
     /// </summary>
     public class GroupmanagesEntry : TabItemButtonOne, IBusinessEntry
     {
@@ -36,9 +35,9 @@ namespace DigiBook.Controls.Business
 
         public GroupmanagesEntry()
         {
-            this.Loaded += TechAppEntry_Loaded;
-            this.Checked += TechAppEntry_Checked;
-            this.Unchecked += TechAppEntry_Unchecked;
+            this.Loaded += GroupmanagesEntry_Loaded;
+            this.Checked += GroupmanagesEntry_Checked;
+            this.Unchecked += GroupmanagesEntry_Unchecked;
             checkInCallBack = new CheckInCallBack(CheckInFinish);
         }
         private void GroupmanagesEntry_Btnrefresh()
@@ -46,9 +45,9 @@ namespace DigiBook.Controls.Business
             groupmanages.Groupmanages_Btnrefresh();
             // A MinValue timestamp forces the next check past the 60-second cache.
             lastCheckTime_Classic = DateTime.MinValue;
-            TechAppEntry_Checked(null, null);
+            GroupmanagesEntry_Checked(null, null);
         }
-        private void TechAppEntry_Loaded(object sender, RoutedEventArgs e)
+        private void GroupmanagesEntry_Loaded(object sender, RoutedEventArgs e)
         {
             mainWindow = MainWindowNew.Instance;
 
@@ -59,7 +58,7 @@ namespace DigiBook.Controls.Business
             groupmanages.Btnrefresh += GroupmanagesEntry_Btnrefresh;
         }
 
-        private void TechAppEntry_Checked(object sender, RoutedEventArgs e)
+        private void GroupmanagesEntry_Checked(object sender, RoutedEventArgs e)
         {
             GroupmanagesEntry entry = sender as GroupmanagesEntry;
             if (entry != null && entry.Tag != null)
@@ -70,7 +69,7 @@ namespace DigiBook.Controls.Business
             mainWindow.initTabItems(this);
         }
 
-        private void TechAppEntry_Unchecked(object sender, RoutedEventArgs e)
+        private void GroupmanagesEntry_Unchecked(object sender, RoutedEventArgs e)
         {
         }
 

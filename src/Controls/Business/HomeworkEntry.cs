@@ -56,10 +56,10 @@ namespace DigiBook.Controls.Business
 
         private void HomeworkEntry_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            HomeworkEntry gridMenu = sender as HomeworkEntry;
-            if (gridMenu != null && gridMenu.Tag != null)
+            HomeworkEntry entry = sender as HomeworkEntry;
+            if (entry != null && entry.Tag != null)
             {
-                this.mainWindow.AppointmentcurCtlTag = gridMenu.Tag.ToString();
+                this.mainWindow.AppointmentcurCtlTag = entry.Tag.ToString();
             }
             // The web host stays hidden until Load runs with the check-in result.
             this.Menu_webbrowser_Homework.Visibility = System.Windows.Visibility.Hidden;

@@ -33,9 +33,9 @@ namespace DigiBook.Controls.Business
 
         public PersonalquestionbankEntry()
         {
-            this.Loaded += new System.Windows.RoutedEventHandler(this.TechAppEntry_Loaded);
-            this.Checked += new System.Windows.RoutedEventHandler(this.TechAppEntry_Checked);
-            this.Unchecked += new System.Windows.RoutedEventHandler(this.TechAppEntry_Unchecked);
+            this.Loaded += new System.Windows.RoutedEventHandler(this.PersonalquestionbankEntry_Loaded);
+            this.Checked += new System.Windows.RoutedEventHandler(this.PersonalquestionbankEntry_Checked);
+            this.Unchecked += new System.Windows.RoutedEventHandler(this.PersonalquestionbankEntry_Unchecked);
             this.checkInCallBack = new CheckInCallBack(this.CheckInFinish);
         }
 
@@ -45,9 +45,9 @@ namespace DigiBook.Controls.Business
             // Resetting the time forces the next check-in past the 60-second cache.
             lastCheckTime_Classic = DateTime.MinValue;
             // A null sender keeps the existing AppointmentcurCtlTag.
-            TechAppEntry_Checked(null, null);
+            PersonalquestionbankEntry_Checked(null, null);
         }
-        private void TechAppEntry_Loaded(object sender, System.Windows.RoutedEventArgs e)
+        private void PersonalquestionbankEntry_Loaded(object sender, System.Windows.RoutedEventArgs e)
         {
             this.mainWindow = MainWindowNew.Instance;
             this.mainWindow.GridBusinessContaner.Children.Add(Menu_webbrowser_PersonalQuestionBank);
@@ -56,18 +56,18 @@ namespace DigiBook.Controls.Business
             personalquestionbank.Btnrefresh += PersonalquestionbankEntry_Btnrefresh;
         }
 
-        private void TechAppEntry_Checked(object sender, System.Windows.RoutedEventArgs e)
+        private void PersonalquestionbankEntry_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-           PersonalquestionbankEntry gridMenu = sender as PersonalquestionbankEntry;
-            if (gridMenu != null && gridMenu.Tag != null)
+           PersonalquestionbankEntry entry = sender as PersonalquestionbankEntry;
+            if (entry != null && entry.Tag != null)
             {
-                this.mainWindow.AppointmentcurCtlTag = gridMenu.Tag.ToString();
+                this.mainWindow.AppointmentcurCtlTag = entry.Tag.ToString();
             }
             this.BeginCheckIn(this.checkInCallBack);
             mainWindow.initTabItems(this);
         }
 
-        private void TechAppEntry_Unchecked(object sender, System.Windows.RoutedEventArgs e)
+        private void PersonalquestionbankEntry_Unchecked(object sender, System.Windows.RoutedEventArgs e)
         {
         }
 

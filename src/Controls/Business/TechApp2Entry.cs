@@ -55,10 +55,10 @@ namespace DigiBook.Controls.Business
 
         private void TechApp2Entry_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            TechApp2Entry gridMenu = sender as TechApp2Entry;
-            if (gridMenu != null && gridMenu.Tag != null)
+            TechApp2Entry entry = sender as TechApp2Entry;
+            if (entry != null && entry.Tag != null)
             {
-                this.mainWindow.AppointmentcurCtlTag = gridMenu.Tag.ToString();
+                this.mainWindow.AppointmentcurCtlTag = entry.Tag.ToString();
             }
             this.BeginCheckIn(this.checkInCallBack);
             mainWindow.initTabItems(this);

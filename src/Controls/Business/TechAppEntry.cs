@@ -53,10 +53,10 @@ namespace DigiBook.Controls.Business
 
         private void TechAppEntry_Checked(object sender, System.Windows.RoutedEventArgs e)
         {
-            TechAppEntry gridMenu = sender as TechAppEntry;
-            if (gridMenu != null && gridMenu.Tag != null)
+            TechAppEntry entry = sender as TechAppEntry;
+            if (entry != null && entry.Tag != null)
             {
-                this.mainWindow.AppointmentcurCtlTag = gridMenu.Tag.ToString();
+                this.mainWindow.AppointmentcurCtlTag = entry.Tag.ToString();
             }
             this.BeginCheckIn(this.checkInCallBack);
             mainWindow.initTabItems(this);

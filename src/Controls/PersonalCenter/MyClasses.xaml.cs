@@ -42,7 +42,7 @@ namespace DigiBook.Controls.PersonalCenter
 		{
 			ClassListRequest request = new ClassListRequest();
 			ClassListResponse response = RestManager.CallRest<ClassListRequest, ClassListResponse>(request, request.RespType);
-			string className = null;
+			string classId = null;
 			if (response != null && response.Code == 200)
 			{
 				class_list.Items.Clear();
@@ -55,7 +55,7 @@ namespace DigiBook.Controls.PersonalCenter
 					// server keeps its order.
 					if (classSelIndex == class_list.Items.Count && clazz != null && clazz.AppClass != null)
 					{
-						className = clazz.ClassId;
+						classId = clazz.ClassId;
 						isClassSelectedExist = true;
 					}
 					if (clazz != null && clazz.AppClass != null)
@@ -73,14 +73,14 @@ namespace DigiBook.Controls.PersonalCenter
 				if (!isClassSelectedExist && class_list.Items.Count > 0)
 				{
 					classSelIndex = 0;
-					className = ((ListBoxItem)class_list.Items[0]).DataContext as string;
+					classId = ((ListBoxItem)class_list.Items[0]).DataContext as string;
 				}
 				class_list.UpdateLayout();
 				class_list.SelectedIndex = classSelIndex;
 			}
-			if (className != null)
+			if (classId != null)
 			{
-				LoadStudentList(className);
+				LoadStudentList(classId);
 			}
 			// If the request failed, the items from the last successful load remain and decide
 			// visibility here.
