@@ -134,8 +134,8 @@ namespace DigiBook.Dialog
             get
             {
                 // Reads the product version from the running executable's version resource.
-                System.Diagnostics.FileVersionInfo myFile = System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Windows.Forms.Application.ExecutablePath);
-                return myFile.ProductVersion;
+                System.Diagnostics.FileVersionInfo versionInfo = System.Diagnostics.FileVersionInfo.GetVersionInfo(System.Windows.Forms.Application.ExecutablePath);
+                return versionInfo.ProductVersion;
             }
         }
 

@@ -87,15 +87,15 @@ namespace DigiBook
           
             // The first domain label may also contain CJK characters; at least one dotted suffix
             // is required.
-            Regex regex = new Regex(@"^[a-zA-Z0-9_-]+@[A-Za-z0-9\u4e00-\u9fa5]+(\.[a-zA-Z0-9_-]+)+$");
+            Regex emailRegex = new Regex(@"^[a-zA-Z0-9_-]+@[A-Za-z0-9\u4e00-\u9fa5]+(\.[a-zA-Z0-9_-]+)+$");
 
-            if (!regex.IsMatch(feedbackeamil.Text.Trim()))
+            if (!emailRegex.IsMatch(feedbackeamil.Text.Trim()))
                 ErrTips.Text += "邮箱和";
             // A three-digit prefix from this list plus eight digits makes eleven digits in all,
             // e.g. "13812345678".
-            Regex regex2 = new Regex(@"^((13[0-9])|(15[^4])|(166)|(17[0-8])|(18[0-9])|(19[8-9])|(147)|(145))\d{8}$");
+            Regex phoneRegex = new Regex(@"^((13[0-9])|(15[^4])|(166)|(17[0-8])|(18[0-9])|(19[8-9])|(147)|(145))\d{8}$");
 
-            if (!regex2.IsMatch(feedbackphone.Text.Trim()))
+            if (!phoneRegex.IsMatch(feedbackphone.Text.Trim()))
                 ErrTips.Text += "联系电话和";
 
             if (!string.IsNullOrEmpty(ErrTips.Text.Trim()))
@@ -110,7 +110,7 @@ namespace DigiBook
 
             Shut();
             //上传日志
-            DigiNotifier.Notify("upload_logs_start",
+            DigiNotifier.Notify(DigiNotifyTags.UploadFeedbackLogsStart,
             new Dictionary<string, object>() {
                     {"content",text.Trim() },
                     {"email",feedbackeamil.Text.Trim()},
@@ -123,34 +123,34 @@ namespace DigiBook
 
         private void TextBox_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
         {
-            var d = sender as TipTextBox;
+            var tipTextBox = sender as TipTextBox;
             // The text is read from the TextBox named "Content" inside the TipTextBox's first
             // visual child, which needs the template to be applied.
-            var tpb = System.Windows.Media.VisualTreeHelper.GetChild(d, 0) as FrameworkElement;
+            var templateRoot = System.Windows.Media.VisualTreeHelper.GetChild(tipTextBox, 0) as FrameworkElement;
 
-            var fe = tpb.FindName("Content") as System.Windows.Controls.TextBox;
-            if (d == feedbackphone)
+            var textBox = templateRoot.FindName("Content") as System.Windows.Controls.TextBox;
+            if (tipTextBox == feedbackphone)
             {
-                BdPhone.BorderBrush = string.IsNullOrEmpty(fe.Text) ? (new SolidColorBrush(Colors.Red)) : new SolidColorBrush(Color.FromRgb(224,224,224));
-                if (fe.Text.Length > 50)
+                BdPhone.BorderBrush = string.IsNullOrEmpty(textBox.Text) ? (new SolidColorBrush(Colors.Red)) : new SolidColorBrush(Color.FromRgb(224,224,224));
+                if (textBox.Text.Length > 50)
                 {
-                    fe.Text = fe.Text.Substring(0, 50);
+                    textBox.Text = textBox.Text.Substring(0, 50);
                 }
             }
-            if (d == feedbackeamil)
+            if (tipTextBox == feedbackeamil)
             {
-                BdMail.BorderBrush = string.IsNullOrEmpty(fe.Text) ? (new SolidColorBrush(Colors.Red)) : new SolidColorBrush(Color.FromRgb(224, 224, 224));
-                if (fe.Text.Length > 50)
+                BdMail.BorderBrush = string.IsNullOrEmpty(textBox.Text) ? (new SolidColorBrush(Colors.Red)) : new SolidColorBrush(Color.FromRgb(224, 224, 224));
+                if (textBox.Text.Length > 50)
                 {
-                    fe.Text = fe.Text.Substring(0, 50);
+                    textBox.Text = textBox.Text.Substring(0, 50);
                 }
             }
-            if (d == feedback)
+            if (tipTextBox == feedback)
             {
-                BdFeedback.BorderBrush = string.IsNullOrEmpty(fe.Text) ? (new SolidColorBrush(Colors.Red)) : new SolidColorBrush(Color.FromRgb(224, 224, 224));
-                if (fe.Text.Length > 500)
+                BdFeedback.BorderBrush = string.IsNullOrEmpty(textBox.Text) ? (new SolidColorBrush(Colors.Red)) : new SolidColorBrush(Color.FromRgb(224, 224, 224));
+                if (textBox.Text.Length > 500)
                 {
-                    fe.Text = fe.Text.Substring(0, 500);
+                    textBox.Text = textBox.Text.Substring(0, 500);
                 }
             }
         }

@@ -29,7 +29,7 @@ namespace DigiBook.Tests
             try
             {
                 // Notified as FeedBackWindow does.
-                DigiNotifier.Notify("upload_logs_start", new Dictionary<string, object>
+                DigiNotifier.Notify(DigiNotifyTags.UploadFeedbackLogsStart, new Dictionary<string, object>
                 {
                     { "content", "翻页太慢" }, { "email", "a@b.cn" }, { "telephone", "13812345678" }, { "type", "1" }
                 });

@@ -83,7 +83,7 @@ namespace DigiBook.Tests
             ServerEnv.Init();
             var version = HttpUtils.GetVersionNo();
             Assert.Equal(200, version.Code);
-            Assert.Equal("1.2.0.0", version.Version1);
+            Assert.Equal("1.2.0.0", version.VersionNumber);
             Assert.Equal("http://127.0.0.1:18080/files/DigiBook-1.2.0.0.exe", version.DownLink);
             // No version the program (1.0.0.0) skips is forced.
             Assert.False(version.IsUpdate);

@@ -268,12 +268,12 @@ namespace DigiBook.Dialog
                     {
                         var newVersion = DigiBook.Utils.HttpUtils.GetVersionNo();
 
-                        if ((null == newVersion) || string.IsNullOrWhiteSpace(newVersion.Version1))
+                        if ((null == newVersion) || string.IsNullOrWhiteSpace(newVersion.VersionNumber))
                         {
                             return;
                         }
                         string local = DigiBook.Dialog.AboutWindow.VersionNo;
-                        if (!newVersion.Version1.Equals(local, StringComparison.CurrentCultureIgnoreCase))
+                        if (!newVersion.VersionNumber.Equals(local, StringComparison.CurrentCultureIgnoreCase))
                         {
                             Result = true;
                             VersionUpdate dlg = new VersionUpdate(!(newVersion.IsUpdate == true))
@@ -312,12 +312,12 @@ namespace DigiBook.Dialog
             var newVersion = DigiBook.Utils.HttpUtils.GetVersionNo();
             Owner?.Dispatcher.BeginInvoke(new Action(() =>
             {
-                if (newVersion == null || string.IsNullOrWhiteSpace(newVersion.Version1))
+                if (newVersion == null || string.IsNullOrWhiteSpace(newVersion.VersionNumber))
                 {
                     logger.Log(NLog.LogLevel.Info, "获取更新信息失败");
                     return;
                 }
-                if (versionCompare(DigiBook.Dialog.AboutWindow.VersionNo, newVersion.Version1))
+                if (versionCompare(DigiBook.Dialog.AboutWindow.VersionNo, newVersion.VersionNumber))
                 {
                     VersionUpdate dlg = new VersionUpdate(!(newVersion.IsUpdate == true))
                     {

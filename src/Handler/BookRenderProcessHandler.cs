@@ -14,7 +14,6 @@ namespace DigiBook.Handler
         }
         protected override bool Execute(String name, CefV8Value obj, CefV8Value[] arguments, out CefV8Value returnValue, out String exception)
         {
-            string strReturn = string.Empty;
             if (name == "CallSharp" && arguments.Length >= 2)
             {
                 try
@@ -26,7 +25,7 @@ namespace DigiBook.Handler
                     logger.Error(ex);
                 }
             }
-            returnValue = CefV8Value.CreateString(strReturn);
+            returnValue = CefV8Value.CreateString(string.Empty);
             exception = null;
             return true;
         }

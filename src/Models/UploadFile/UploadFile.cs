@@ -6,7 +6,7 @@ namespace DigiBook.Models.UploadFile
     public class UploadFile
     {
         /// <summary>
-        /// This static Url copies the request's Url; both must change together.
+        /// The upload address, which the request sends to.
         /// </summary>
         public static readonly string Url= "{{host}}/api/v1/files/upload";
         /// <summary>
@@ -26,7 +26,7 @@ namespace DigiBook.Models.UploadFile
             [Newtonsoft.Json.JsonIgnore]
             public Response RespType { get; set; }
     
-            internal override string Url => "{{host}}/api/v1/files/upload";
+            internal override string Url => UploadFile.Url;
         }    
 
         public class Response : ResponseBase<Response.RespBody>

@@ -79,7 +79,7 @@ namespace DigiBook.Models.Commodity.Book
             /// 版本
             /// </summary>
             [JsonProperty("version")]
-            public string Version1 { get; set; }
+            public string VersionNumber { get; set; }
 
             /// <summary>
             /// 下载位置
