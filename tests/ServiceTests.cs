@@ -46,11 +46,11 @@ namespace DigiBook.Tests
             Assert.Empty(MsgReq.ListNotices("2", 1, 10).Data);
             Assert.Equal(new[] { "n-001", "n-002" }, MsgReq.ListNotices("0", 1, 10).Data.Select(n => n.Id).OrderBy(i => i));
 
-            GlobalDataToken("tk-unknown");
+            UseSecondPhaseToken("tk-unknown");
             Assert.Null(MsgReq.FetchNoticeUnreadCount("").Data);
         }
 
-        private static void GlobalDataToken(string token)
+        private static void UseSecondPhaseToken(string token)
         {
             DigiBook.Entity.GlobalData.SecondPhaseToken = token;
             MsgReq.InitHeaders(ex => throw ex);

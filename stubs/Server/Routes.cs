@@ -156,16 +156,16 @@ namespace StandIn.Server
 
         private void ClickNextStep(Call call)
         {
-            var q = call.Form;
-            if (string.IsNullOrEmpty(q["authCode"]) || string.IsNullOrEmpty(q["userPassword"]))
+            var form = call.Form;
+            if (string.IsNullOrEmpty(form["authCode"]) || string.IsNullOrEmpty(form["userPassword"]))
             {
                 call.Reply(400, Error(400, "verification code and password are needed"));
                 return;
             }
             User user;
-            if (q["userType"] == "2")
+            if (form["userType"] == "2")
             {
-                user = FindByName(q["userName"]) ?? FindByName(q["toPhoneEmail"]);
+                user = FindByName(form["userName"]) ?? FindByName(form["toPhoneEmail"]);
                 if (user == null)
                 {
                     call.Reply(404, Error(404, "unknown user"));
@@ -174,23 +174,23 @@ namespace StandIn.Server
             }
             else
             {
-                if (string.IsNullOrEmpty(q["userName"]) || FindByName(q["userName"]) != null || FindByName(q["toPhoneEmail"]) != null)
+                if (string.IsNullOrEmpty(form["userName"]) || FindByName(form["userName"]) != null || FindByName(form["toPhoneEmail"]) != null)
                 {
                     call.Reply(400, Error(400, "user name missing or already registered"));
                     return;
                 }
-                string contact = q["toPhoneEmail"] ?? "";
+                string contact = form["toPhoneEmail"] ?? "";
                 user = new User
                 {
                     Uuid = "u-" + Guid.NewGuid().ToString("N").Substring(0, 8),
-                    UserName = q["userName"],
-                    RealName = q["realName"],
+                    UserName = form["userName"],
+                    RealName = form["realName"],
                     Email = contact.Contains("@") ? contact : null,
                     MobilePhone = contact.Contains("@") ? null : contact
                 };
                 state.Users.Add(user);
             }
-            user.Password = q["userPassword"];
+            user.Password = form["userPassword"];
             call.Reply(200, Ok(new { terminalUser = user.Uuid }));
         }
 
